@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that handles no events.
+/// </summary>
+public class ChartBoostEventListener : MonoBehaviour
+{
+
+}
