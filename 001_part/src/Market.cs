@@ -126,7 +126,7 @@ public class Market : MonoBehaviour
 			goCameraButton.SetActive(false);
 			CreateItemList();
 			StartCoroutine( WaitAppear() );
-			Fade.SharedInstance.In();
+			Fade.SharedInstance.In(0.5f);
 		}
 	}
 
@@ -675,7 +675,7 @@ public class Market : MonoBehaviour
 		}
 
 		androidShopInfos = new List<android_shop_info>();
-		android_shop_info[] res = (req.Response.Result[ServerClassCode.AndroidShopList] as roc_android_shop_list).roc_android_shop_info;
+		android_shop_info[] res = (req.Response.Result[ServerClassCode.roc_android_shop_list] as roc_android_shop_list).roc_android_shop_info;
 
 		//ロックDLCお知らせ機能
 		foreach(android_shop_info adinfo in res){
@@ -755,7 +755,7 @@ public class Market : MonoBehaviour
 
 
 		if(GameDataManager.PlayerInfo.reward_flag != 0) {
-			if(TapjoyPlugin.IsEnable && ClientDefine.IsUseTapjoy ||  NCLanguageHelper.GetCurrentLanguage() == NCLanguage.JAPANESE) {
+			if(TapjoyPlugin.IsEnable && ClientDefine.IsUseTapjoy ||  NCLanguageHelper.GetCurrentLanguage() == NCLanguage.Japanese) {
 
 				// The reward entry takes slot 0, so the array needs one extra element and store
 				// products start at index 1. For example, 3 products give 4 objects at x = 0, 240,

@@ -71,7 +71,7 @@ public class MarketItemPurchase : MonoBehaviour
 				}
 				TapjoyPlugin.SetUserID( GameDataManager.PlayerInfo.player_id.ToString() );
 				TapjoyPlugin.ShowOffers();
-			}else if( NCLanguageHelper.GetCurrentLanguage() == NCLanguage.JAPANESE ) {
+			}else if( NCLanguageHelper.GetCurrentLanguage() == NCLanguage.Japanese ) {
 				if (GoogleAnalytics.instance && !TutorialCompletion.PlayFlag ()) {
 					GoogleAnalytics.instance.LogEvent ("Market", "tap_free_ticket");
 				}

@@ -171,7 +171,7 @@ public class StoreKitEventListener : MonoBehaviour
 				
 				// Only completed purchases go to the server; any other state is consumed straight
 				// away without crediting.
-				if( purchase.PurchaseState == IabPurchase.PurchaseStateKind.PURCHSETED )
+				if( purchase.PurchaseState == IabPurchase.PurchaseStateKind.Purchased )
 				{
 					ReqAndroidPaymentEnd req = ReqPaymentEnd(
 						purchase.ProductId,
@@ -286,7 +286,7 @@ public class StoreKitEventListener : MonoBehaviour
 			yield break;
 		}
 
-		if ( purchase.PurchaseState == IabPurchase.PurchaseStateKind.PURCHSETED )
+		if ( purchase.PurchaseState == IabPurchase.PurchaseStateKind.Purchased )
 		{
 			ReqAndroidPaymentEnd req = ReqPaymentEnd(
 				purchase.ProductId,
@@ -375,7 +375,7 @@ public class StoreKitEventListener : MonoBehaviour
 		{
 		default:
 			break;
-		case IabPurchase.PurchaseStateKind.PURCHSETED:
+		case IabPurchase.PurchaseStateKind.Purchased:
 			// getTicketNum holds the count from the most recent SendReceiptToServer, so
 			// overlapping purchases would share one value.
 			GameDataManager.AddTicket( getTicketNum );
@@ -383,10 +383,10 @@ public class StoreKitEventListener : MonoBehaviour
 			Market.instance.UpdatePurchaseState();
 			PopUpWindowFactory.CreateOkLocalize( "MARKET_010" );
 			break;
-		case IabPurchase.PurchaseStateKind.CANCELLED:
+		case IabPurchase.PurchaseStateKind.Canceled:
 			PopUpWindowFactory.CreateOk( Localization.instance.Get( "MARKET_020" ) );
 			break;
-		case IabPurchase.PurchaseStateKind.REFUNDED:
+		case IabPurchase.PurchaseStateKind.Refunded:
 			PopUpWindowFactory.CreateOk( Localization.instance.Get( "MARKET_021" ) );
 			break;
 		}

@@ -59,6 +59,6 @@ namespace Talrora.Net {
 			Kind = _kind;
 		}
 
-		private static readonly VersionType _kind = VersionType.Item;
+		private static readonly VersionType _kind = VersionType.item;
 	}
 }

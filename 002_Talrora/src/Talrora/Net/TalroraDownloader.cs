@@ -97,7 +97,7 @@ namespace Talrora.Net
 				
 				if( con.IsError ){
                     IsConnecting = false;
-                    Result = con.IsTimeout ? AbstractDownloader.ResultCode.ErrorConnectTimeout : AbstractDownloader.ResultCode.Error;
+                    Result = con.IsTimeout ? AbstractDownloader.ResultCode.ErrorTimeout : AbstractDownloader.ResultCode.ErrorDownload;
                     _didLoad(Result);
 					return;
 				}
@@ -125,7 +125,7 @@ namespace Talrora.Net
 				// Errors only set Result; IsConnecting and the callback are not touched here, so
 				// the caller learns of the failure through Result.
 				if( con.IsError ){
-                    Result = con.IsTimeout ? AbstractDownloader.ResultCode.ErrorConnectTimeout : AbstractDownloader.ResultCode.Error;
+                    Result = con.IsTimeout ? AbstractDownloader.ResultCode.ErrorTimeout : AbstractDownloader.ResultCode.ErrorDownload;
 					return;
 				}
 				

@@ -119,7 +119,7 @@ namespace Talrora.Net {
 			var prog = new AbstractDownloader.Progress();
 			prog.Tag = info.Name;
 			ProgressList.Add(prog);
-			var connection = Meldavel.MCNetManager.SharedInstance.StartConnectGet(
+			var connection = MCNetManager.SharedInstance.StartConnectGet(
 				NET_TAG,
 				DownloadDataType.JsonFile.GetNetPriority(), 
 				RemoteDirectory + "/" + info.Name,
@@ -129,7 +129,7 @@ namespace Talrora.Net {
 					// only through the changed Result.
 					if(con.IsError) {
 						// エラー
-						Result = con.IsTimeout ? AbstractDownloader.ResultCode.ErrorTimeout : AbstractDownloader.ResultCode.ErrorConnect;
+						Result = con.IsTimeout ? AbstractDownloader.ResultCode.ErrorTimeout : AbstractDownloader.ResultCode.ErrorDownload;
 						return;
 					}
 					MCDebug.Log("template:" + info.Name + " -> " + info.FileHash);
@@ -156,7 +156,7 @@ namespace Talrora.Net {
 		/// Mirrors the request's progress into the matching entry until it reaches 1.0 or the
 		/// request fails.
 		/// </summary>
-		private IEnumerator ProgressProc(Meldavel.MCNetConnection con, string fileName) {
+		private IEnumerator ProgressProc(MCNetConnection con, string fileName) {
 			var progress = FindProgress (fileName);
 			if (progress == null)
 				yield break;
@@ -171,7 +171,7 @@ namespace Talrora.Net {
 		}
 
 		public override void StopAll() {
-			Meldavel.MCNetManager.SharedInstance.StopForTag (NET_TAG);
+			MCNetManager.SharedInstance.StopForTag (NET_TAG);
 		}
 
 		/// <summary>

@@ -1,0 +1,117 @@
+// Stand-in for the game servers' wire encodings: msgpack (old spec, raw strings), zlib, TripleDES, XOR mask, MD5 names.
+using System;
+using System.Buffers;
+using System.Collections;
+using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
+using MessagePack;
+using Newtonsoft.Json.Linq;
+
+namespace ServerStandIn {
+
+	static class Wire {
+
+		/// <summary>
+		/// Packs nested arrays (object[], lists, JArray; a JObject as the array of its values in key
+		/// order), strings as raw, integers as msgpack ints. A string "0x..." in data is a hex integer.
+		/// </summary>
+		public static byte[] Pack(object o) {
+			var buffer = new ArrayBufferWriter<byte>();
+			var w = new MessagePackWriter(buffer) { OldSpec = true };
+			Write(ref w, o);
+			w.Flush();
+			return buffer.WrittenSpan.ToArray();
+		}
+
+		static void Write(ref MessagePackWriter w, object o) {
+			switch (o) {
+			case null: w.WriteNil(); break;
+			case JValue v: Write(ref w, v.Value); break;
+			case JObject jo:
+				w.WriteArrayHeader(jo.Count);
+				foreach (var p in jo.Properties()) Write(ref w, p.Value);
+				break;
+			case string s:
+				if (IsHex(s)) w.Write(Num(s)); else w.Write(s);
+				break;
+			case bool b: w.Write(b); break;
+			case double d: w.Write(d); break;
+			case float f: w.Write(f); break;
+			case IList list:
+				w.WriteArrayHeader(list.Count);
+				foreach (var item in list) Write(ref w, item);
+				break;
+			default: w.Write(Convert.ToInt64(o, CultureInfo.InvariantCulture)); break;
+			}
+		}
+
+		/// <summary>Arrays become object[], integers long, raw strings string.</summary>
+		public static object Unpack(byte[] data) {
+			var r = new MessagePackReader(data);
+			return Read(ref r);
+		}
+
+		static object Read(ref MessagePackReader r) {
+			switch (r.NextMessagePackType) {
+			case MessagePackType.Integer:
+				return r.NextCode == MessagePackCode.UInt64 ? (long)r.ReadUInt64() : r.ReadInt64();
+			case MessagePackType.Float: return r.ReadDouble();
+			case MessagePackType.Boolean: return r.ReadBoolean();
+			case MessagePackType.String: return r.ReadString();
+			case MessagePackType.Binary: return Encoding.UTF8.GetString(r.ReadBytes().Value.ToArray());
+			case MessagePackType.Array:
+				var items = new object[r.ReadArrayHeader()];
+				for (int i = 0; i < items.Length; i++) items[i] = Read(ref r);
+				return items;
+			default: r.Skip(); return null;
+			}
+		}
+
+		static bool IsHex(string s) {
+			return s.StartsWith("0x", StringComparison.Ordinal) && s.Length > 2
+				&& long.TryParse(s.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _);
+		}
+
+		/// <summary>A number from data or a request: a JSON number, a "0x" hex string or a boxed integer.</summary>
+		public static long Num(object o) {
+			if (o is JValue v) o = v.Value;
+			if (o is string s && IsHex(s)) return long.Parse(s.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+			return Convert.ToInt64(o, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>TDES with key MD5(UTF-8 "TDES_KEY"), CBC, zero IV, PKCS7, of zlib of msgpack: version.dat and master tables.</summary>
+		public static byte[] Sealed(object o) {
+			using (var des = TripleDES.Create()) {
+				des.Key = MD5.HashData(Encoding.UTF8.GetBytes("TDES_KEY"));
+				des.IV = new byte[8];
+				var data = Ionic.Zlib.ZlibStream.CompressBuffer(Pack(o));
+				// The one-shot EncryptCbc refuses a 16-byte key on Linux; the transform takes it.
+				return des.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
+			}
+		}
+
+		/// <summary>The API body: every byte of zlib(msgpack) XORed with 0x9a (its own inverse).</summary>
+		public static byte[] Masked(object o) {
+			return Xor(Ionic.Zlib.ZlibStream.CompressBuffer(Pack(o)));
+		}
+
+		public static object Unmasked(byte[] body) {
+			return Unpack(Ionic.Zlib.ZlibStream.UncompressBuffer(Xor((byte[])body.Clone())));
+		}
+
+		static byte[] Xor(byte[] data) {
+			for (int i = 0; i < data.Length; i++) data[i] ^= 0x9a;
+			return data;
+		}
+
+		/// <summary>As the client's MD5Hash: lower-case hex of bytes; names hash their UTF-16LE bytes.</summary>
+		public static string Md5(byte[] data) {
+			return Convert.ToHexString(MD5.HashData(data)).ToLowerInvariant();
+		}
+
+		public static string Md5Name(string name) {
+			return Md5(Encoding.Unicode.GetBytes(name));
+		}
+	}
+}
