@@ -3,7 +3,8 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour {
 	public Color color = Color.white;
-	internal bool changed;
+	/// <summary>Set by MarkAsChanged: the drawn state awaits a refresh (no renderer does it here).</summary>
+	public bool changed { get; internal set; }
 	/// <summary>Forces a refresh of the widget's drawn state.</summary>
 	public void MarkAsChanged() { changed = true; }
 }
