@@ -45,7 +45,7 @@ public class GoogleAnalytics : MonoBehaviour
 		// The two version strings are joined with no separator, e.g. "1.2" and "5" become "1.25"
 		// before escaping.
 		appVersion = WWW.EscapeURL (Talrora.ClientVersion.CurrentVersion.ToString() + Talrora.ClientVersion.AndroidVersion.ToString ());
-		device_Name = WWW.EscapeURL (SystemInfo.deviceModel.ToString ());
+		device_Name = SystemInfo.deviceModel.ToString ();
 	}
 
 

@@ -72,9 +72,10 @@ namespace ServerStandIn {
 			return o;
 		}
 
+		/// <summary>An error object with status 200: the client keeps no body of a failed request and reads "error" from a good one.</summary>
 		static (int, byte[]) Fail(int code, string type, string message) {
 			var e = new JObject { ["error"] = new JObject { ["message"] = message, ["type"] = type, ["code"] = code } };
-			return (400, Encoding.UTF8.GetBytes(e.ToString(Formatting.None)));
+			return (200, Encoding.UTF8.GetBytes(e.ToString(Formatting.None)));
 		}
 
 		static Dictionary<string, string> Query(string q) {
