@@ -13,9 +13,12 @@ namespace AndroidStandIn
 		public static readonly List<string> OpenableSchemes = new List<string>();
 		/// <summary>File keeping the installation id, made once.</summary>
 		public static string DeviceIdFile = Path.Combine(Path.GetTempPath(), "talrora-device-id");
+		/// <summary>Test hook: free bytes to report instead of the real figure; null = real.</summary>
+		public static long? FreeSize;
 
 		public static void HostReset() {
 			OpenableSchemes.Clear();
+			FreeSize = null;
 		}
 
 		public static bool CanOpenURL(string url) {
@@ -25,7 +28,7 @@ namespace AndroidStandIn
 
 		/// <summary>Free bytes of the file system holding the path.</summary>
 		public static long GetFreeSize(string path) {
-			return new DriveInfo(Path.GetFullPath(path)).AvailableFreeSpace;
+			return FreeSize ?? new DriveInfo(Path.GetFullPath(path)).AvailableFreeSpace;
 		}
 
 		public static string GetDeviceID() {

@@ -1,0 +1,33 @@
+// Scene builder for Scene_GameMain: the main menu, the game camera and the player header.
+using UnityEngine;
+using UnityHost;
+
+namespace Example
+{
+	static class GameMainScene
+	{
+		public static void Build()
+		{
+			GameObject menus = ExampleHost.Root("Menus");
+			MainMenuController menu = menus.AddComponent<MainMenuController>();
+			// menu.marketPrefab (OnClickMarket opens it): set here from the market's builder (example/Scenes/Market.cs, a later issue).
+
+			GameObject camera = ExampleHost.Root("Camera (Game)");
+			Engine.MarkMainCamera(camera.AddComponent<Camera>());
+			camera.AddComponent<UICamera>();
+
+			PlayerInfoController header = ExampleHost.Child(menus, "PlayerInfo").AddComponent<PlayerInfoController>();
+			header.labelPlayerName = Label(header.gameObject, "Name");
+			header.labelLevel = Label(header.gameObject, "Level");
+			header.expBar = ExampleHost.Child(header.gameObject, "ExpBar").AddComponent<UISlider>();
+			header.labelExpPercent = Label(header.gameObject, "ExpPercent");
+			header.labelMoney = Label(header.gameObject, "Money");
+			header.labelTicket = Label(header.gameObject, "Ticket");
+		}
+
+		public static UISysFontLabel Label(GameObject parent, string path)
+		{
+			return ExampleHost.Child(parent, path).AddComponent<UISysFontLabel>();
+		}
+	}
+}
