@@ -45,6 +45,8 @@ namespace Example
 			roots.Clear();
 			Engine.RegisterScene("Scene_GameMain", GameMainScene.Build);
 			Engine.RegisterScene("Scene_MainQuest", MainQuestScene.Build);
+			Engine.RegisterScene("Scene_Title", MarketScene.BuildTitle);
+			Engine.RegisterScene("Scene_LoginStamp", MarketScene.BuildLoginStamp);
 
 			// The start scene's objects: the store receiver (found by name by the billing plugin),
 			// and, kept through scene loads, the fade overlay and the store listener.
@@ -59,7 +61,19 @@ namespace Example
 		public bool Boot()
 		{
 			TalroraApp.Start();
-			Engine.RunUntil(() => MainMenuController.instance != null || PopUpWindow.Opened.Count > 0);
+			return RunToMainMenu();
+		}
+
+		/// <summary>
+		/// Runs frames until Scene_GameMain is up (true) or a popup waits (false), tapping on
+		/// through the main quest's story messages on the way.
+		/// </summary>
+		public bool RunToMainMenu()
+		{
+			Engine.RunUntil(() => {
+				Tap("MainQuest/Balloon(Clone)");
+				return MainMenuController.instance != null || PopUpWindow.Opened.Count > 0;
+			});
 			Frames(20);
 			return MainMenuController.instance != null;
 		}
@@ -69,24 +83,55 @@ namespace Example
 			for (int i = 0; i < n; i++) Engine.Step();
 		}
 
-		/// <summary>Taps the button at the path (as GameObject.Find takes it); false when there is none.</summary>
+		/// <summary>Taps the button at the path (as Find takes it); false when there is none.</summary>
 		public bool Tap(string path)
 		{
-			GameObject go = GameObject.Find(path);
+			GameObject go = Find(path);
 			UIButtonMessage button = go == null ? null : go.GetComponent<UIButtonMessage>();
 			if (button == null) return false;
 			button.OnClick();
 			return true;
 		}
 
-		/// <summary>The scene, every active label under the scene builders' roots ("path: text"), then the open popups.</summary>
+		/// <summary>Drags the list panel at the path sideways by dx and lets go; false when there is none.</summary>
+		public bool Drag(string path, float dx)
+		{
+			GameObject go = Find(path);
+			UIDraggablePanel panel = go == null ? null : go.GetComponent<UIDraggablePanel>();
+			if (panel == null) return false;
+			panel.MoveRelative(new Vector3(dx, 0, 0));
+			if (panel.onDragFinished != null) panel.onDragFinished();
+			return true;
+		}
+
+		/// <summary>
+		/// GameObject.Find, where a part "name#n" after the first is the n-th child of that name
+		/// (Show writes the parts of same-named siblings so).
+		/// </summary>
+		public static GameObject Find(string path)
+		{
+			int cut = path.IndexOf('#') < 0 ? -1 : path.LastIndexOf('/', path.IndexOf('#'));
+			if (cut < 0) return GameObject.Find(path);
+			GameObject go = GameObject.Find(path.Substring(0, cut));
+			foreach (string part in path.Substring(cut + 1).Split('/')) {
+				if (go == null) return null;
+				string[] p = part.Split('#');
+				int n = p.Length > 1 && int.TryParse(p[1], out int k) ? k : 0;
+				Transform next = null;
+				foreach (Transform c in go.transform) if (c.name == p[0] && n-- == 0) { next = c; break; }
+				go = next == null ? null : next.gameObject;
+			}
+			return go;
+		}
+
+		/// <summary>The scene, every active label under the scene builders' roots ("path: text", red ones marked), then the open popups.</summary>
 		public List<string> Show()
 		{
 			List<string> lines = new List<string> { "scene " + Application.loadedLevelName };
 			roots.RemoveAll(r => r == null);
 			foreach (GameObject root in roots)
 				foreach (UISysFontLabel label in root.GetComponentsInChildren<UISysFontLabel>())
-					if (label.enabled) lines.Add(PathOf(label.transform) + ": " + label.Text);
+					if (label.enabled) lines.Add(PathOf(label.transform) + ": " + label.Text + (label.color.r == 1 && label.color.g == 0 && label.color.b == 0 ? " (red)" : ""));
 			foreach (PopUpWindow popup in PopUpWindow.Opened) {
 				StringBuilder buttons = new StringBuilder();
 				foreach (Transform child in popup.transform)
@@ -127,7 +172,10 @@ namespace Example
 
 		static string PathOf(Transform t)
 		{
-			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+			if (t.parent == null) return t.name;
+			int same = 0, index = 0;
+			foreach (Transform c in t.parent) if (c.name == t.name) { if (c == t) index = same; same++; }
+			return PathOf(t.parent) + "/" + t.name + (same > 1 ? "#" + index : "");
 		}
 
 		/// <summary>
@@ -144,7 +192,11 @@ namespace Example
 			foreach (JsonElement c in json.RootElement.GetProperty("children").EnumerateArray()) children.Add(c.GetString());
 			return Engine.BuildPrefab(name, root => {
 				if (name.EndsWith("Atlas")) root.AddComponent<UIAtlas>();
-				foreach (string path in children) Child(root, path);
+				foreach (string path in children) {
+					GameObject child = Child(root, path);
+					// A character's children are its poses, each an animation (MainQuest's CharaAnime/CharaAnimeSync).
+					if (name.StartsWith("Chara_")) child.AddComponent<Animation>().AddClip(Engine.CreateClip(path, 1f, WrapMode.Once), path);
+				}
 			});
 		}
 	}

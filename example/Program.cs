@@ -6,7 +6,7 @@ namespace Example
 {
 	static class Program
 	{
-		const string Help = "commands: tap PATH, frames N, show, quit";
+		const string Help = "commands: tap PATH, drag PATH DX, frames N, show, quit";
 		static int seen;
 
 		static int Main()
@@ -24,6 +24,12 @@ namespace Example
 					else if (words[0] == "tap" && words.Length > 1) {
 						if (!host.Tap(words[1])) Console.WriteLine("nothing to tap at " + words[1]);
 						host.Frames(30);
+					}
+					else if (words[0] == "drag" && words.Length > 1 && words[1].Contains(' ')) {
+						int at = words[1].LastIndexOf(' ');
+						if (!float.TryParse(words[1].Substring(at + 1), out float dx) || !host.Drag(words[1].Substring(0, at), dx))
+							Console.WriteLine("nothing to drag at " + words[1]);
+						host.Frames(5);
 					}
 					else if (words[0] != "") Console.WriteLine(Help);
 					PrintExceptions();

@@ -54,7 +54,7 @@ public class BootTests
 			Assert.NotNull(MapObjectInfo.GetItemFromID(id));
 		Assert.NotNull(App.ItemTemplateManager.Get<tm_quest_list>());
 		Assert.Equal(new[] { "Login" }, host.Server.State.Commands);
-		// The running main quest's story was played (no script yet, so straight on) and recorded.
+		// The running main quest's story was played and recorded.
 		int mainQuest = GameDataManager.QuestList.GetMainQuestId();
 		Assert.True(mainQuest > 0 && SaveDataManager.SaveData.questList.IsShowProduction(mainQuest));
 		// Billing answered supported, so the store was asked for purchases not yet credited.
@@ -122,7 +122,7 @@ public class BootTests
 
 		host.Server.State.CorruptBundles.Clear();
 		Assert.True(host.Tap("PopUpWindow/ButtonOk"));
-		Assert.True(Engine.RunUntil(() => MainMenuController.instance != null));
+		Assert.True(host.RunToMainMenu());
 		Assert.True(File.Exists(atlas));
 		Assert.True(File.Exists(App.VersionManager.VersionPath));
 	}

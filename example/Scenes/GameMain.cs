@@ -1,4 +1,4 @@
-// Scene builder for Scene_GameMain: the main menu, the game camera and the player header.
+// Scene builder for Scene_GameMain: the main menu (with its market button and prefab), the game camera and the player header.
 using UnityEngine;
 using UnityHost;
 
@@ -10,7 +10,10 @@ namespace Example
 		{
 			GameObject menus = ExampleHost.Root("Menus");
 			MainMenuController menu = menus.AddComponent<MainMenuController>();
-			// menu.marketPrefab (OnClickMarket opens it): set here from the market's builder (example/Scenes/Market.cs, a later issue).
+			menu.marketPrefab = MarketScene.BuildPrefab();
+			UIButtonMessage market = ExampleHost.Child(menus, "ButtonMarket").AddComponent<UIButtonMessage>();
+			market.target = menus;
+			market.functionName = "OnClickMarket";
 
 			GameObject camera = ExampleHost.Root("Camera (Game)");
 			Engine.MarkMainCamera(camera.AddComponent<Camera>());

@@ -10,7 +10,7 @@ namespace MeldavelMC.Unity.IO
 			using (var tdes = Create(key)) return tdes.DecryptCbc(data, new byte[8]);
 		}
 
-		/// <summary>Inverse of DecryptData (used by the server stand-in).</summary>
+		/// <summary>Inverse of DecryptData (the server stand-in seals its files with it).</summary>
 		public static byte[] EncryptData(string key, byte[] data) {
 			using (var tdes = Create(key)) return tdes.EncryptCbc(data, new byte[8]);
 		}

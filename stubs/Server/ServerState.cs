@@ -83,6 +83,14 @@ namespace ServerStandIn {
 			return exp;
 		}
 
+		/// <summary>
+		/// A player list no command sends ("present_list", ...) packed as a reply entry
+		/// [class code, rows]: the msgpack bytes the client's MsgPackHelper.Parse reads.
+		/// </summary>
+		public byte[] PackList(int classCode, string list) {
+			lock (this) return Wire.Pack(new object[] { classCode, Player[list] });
+		}
+
 		/// <summary>Version of a kind as in version.dat ("item", "map", "gacha", ...).</summary>
 		public int GetVersion(string kind) { return (int)Wire.Num(Version[kind]); }
 		public void SetVersion(string kind, int version) { Version[kind] = version; }

@@ -80,15 +80,9 @@ namespace ServerStandIn {
 			return Convert.ToInt64(o, CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>TDES with key MD5(UTF-8 "TDES_KEY"), CBC, zero IV, PKCS7, of zlib of msgpack: version.dat and master tables.</summary>
+		/// <summary>TDES (the client's MCEncryptHelper, key "TDES_KEY") of zlib of msgpack: version.dat and master tables.</summary>
 		public static byte[] Sealed(object o) {
-			using (var des = TripleDES.Create()) {
-				des.Key = MD5.HashData(Encoding.UTF8.GetBytes("TDES_KEY"));
-				des.IV = new byte[8];
-				var data = Ionic.Zlib.ZlibStream.CompressBuffer(Pack(o));
-				// The one-shot EncryptCbc refuses a 16-byte key on Linux; the transform takes it.
-				return des.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
-			}
+			return MeldavelMC.Unity.IO.MCEncryptHelper.EncryptData("TDES_KEY", Ionic.Zlib.ZlibStream.CompressBuffer(Pack(o)));
 		}
 
 		/// <summary>The API body: every byte of zlib(msgpack) XORed with 0x9a (its own inverse).</summary>

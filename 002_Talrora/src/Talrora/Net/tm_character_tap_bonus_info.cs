@@ -38,9 +38,9 @@ namespace Talrora.Net {
 			// sum is 0 and the draw runs on an empty range.
 			int result = UnityEngine.Random.Range (0, sum);
 			foreach (var item in temp) {
-				// A row is picked once the running remainder drops to zero or below. Example
-				// weights 3,5: result 0..3 picks the first, 4..7 the second.
-				if ((result -= item.probability) > 0)
+				// A row is picked once the running remainder drops below zero. Example
+				// weights 3,5: result 0..2 picks the first, 3..7 the second.
+				if ((result -= item.probability) >= 0)
 					continue;
 				return item;
 			}

@@ -28,10 +28,10 @@ namespace Talrora.Net {
 			if (sum <= 0)
 				return null;
 			// Same weighted pick as the tap bonus table: result runs 0..sum-1 and a row wins once
-			// the remainder drops to zero or below.
+			// the remainder drops below zero.
 			int result = UnityEngine.Random.Range(0, sum);
 			foreach (var item in list) {
-				if ((result -= item.probability) > 0)
+				if ((result -= item.probability) >= 0)
 					continue;
 				return item;
 			}
