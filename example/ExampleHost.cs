@@ -47,6 +47,8 @@ namespace Example
 			Engine.RegisterScene("Scene_MainQuest", MainQuestScene.Build);
 			Engine.RegisterScene("Scene_Title", MarketScene.BuildTitle);
 			Engine.RegisterScene("Scene_LoginStamp", MarketScene.BuildLoginStamp);
+			Engine.RegisterScene("Scene_MarketTicket", MarketTicketScene.Build);
+			Engine.RegisterScene("Scene_RewardAds", MarketTicketScene.BuildRewardAds);
 
 			// The start scene's objects: the store receiver (found by name by the billing plugin),
 			// and, kept through scene loads, the fade overlay and the store listener.

@@ -115,7 +115,6 @@ public class MarketTests
 	public void ShortPricesAreRedAndOfferTheCoinOrTicketTab()
 	{
 		using var host = Open(House);
-		Engine.RegisterScene("Scene_MarketTicket", () => { });
 		Assert.True(Red(Label("Grid/Item(Clone)#2/Root/money")));
 		Assert.False(Red(Label("Grid/Item(Clone)#1/Root/money")));
 		Tap(host, "Grid/Item(Clone)#2/Root");
@@ -169,7 +168,6 @@ public class MarketTests
 	public void TicketsBuyCoinsAndTheServerRecordsTheExchange()
 	{
 		using var host = Open();
-		Engine.RegisterScene("Scene_MarketTicket", () => { });
 		Tap(host, "ButtonTabCoin", 2);
 		Assert.Equal(Loc("ITEM_NAME_00170001"), Label("Information03(Clone)/Label_itemname").Text);
 		Tap(host, "Grid/Coin(Clone)#1/Root");

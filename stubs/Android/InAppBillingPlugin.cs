@@ -1,6 +1,7 @@
 // Stand-in for the in-app billing Java plugin (jp.co.meldavel.inappbillingplugin): unpaid unless a test approves.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
@@ -26,6 +27,9 @@ namespace AndroidStandIn
 			receiver = null;
 			orders = 0;
 			products.Clear();
+			// The store's price and title per sku (Android/data/products.json); tests may change them with SetProduct.
+			foreach (var p in JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Android", "data", "products.json"))).Properties())
+				products[p.Name] = new[] { (string)p.Value["price"], (string)p.Value["title"] };
 			approvals.Clear();
 			Owned.Clear();
 		}
@@ -40,13 +44,13 @@ namespace AndroidStandIn
 			products[sku] = new[] { price, title };
 		}
 
-		/// <summary>Test hook: an owned purchase (paid, not consumed yet); returns its reply JSON.</summary>
-		public static string Own(string sku, string payload) {
+		/// <summary>Test hook: an owned purchase (not consumed yet; state 0 paid, 1 cancelled, 2 refunded); returns its reply JSON.</summary>
+		public static string Own(string sku, string payload, int state = 0) {
 			orders++;
 			var data = new JObject {
 				["packageName"] = "example.talrora", ["orderId"] = "GPA.0000-" + orders.ToString("D4"),
 				["productId"] = sku, ["purchaseTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-				["purchaseState"] = 0, ["developerPayload"] = payload, ["purchaseToken"] = Guid.NewGuid().ToString("N")
+				["purchaseState"] = state, ["developerPayload"] = payload, ["purchaseToken"] = Guid.NewGuid().ToString("N")
 			}.ToString(Formatting.None);
 			var signature = Convert.ToBase64String(SHA1.HashData(Encoding.UTF8.GetBytes(data)));
 			return Owned[sku] = new JObject { ["purchaseData"] = data, ["signature"] = signature }.ToString(Formatting.None);
