@@ -3,6 +3,7 @@ using System;
 using System.Buffers;
 using System.Collections;
 using System.Globalization;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using MessagePack;
@@ -17,32 +18,17 @@ namespace ServerStandIn {
 		/// order), strings as raw, integers as msgpack ints. A string "0x..." in data is a hex integer.
 		/// </summary>
 		public static byte[] Pack(object o) {
-			var buffer = new ArrayBufferWriter<byte>();
-			var w = new MessagePackWriter(buffer) { OldSpec = true };
-			Write(ref w, o);
-			w.Flush();
-			return buffer.WrittenSpan.ToArray();
+			return new MsgPack.BoxingPacker().Pack(Plain(o));
 		}
 
-		static void Write(ref MessagePackWriter w, object o) {
+		/// <summary>Data values as the client's packer takes them: JSON tokens unwrapped, "0x..." strings as integers.</summary>
+		static object Plain(object o) {
 			switch (o) {
-			case null: w.WriteNil(); break;
-			case JValue v: Write(ref w, v.Value); break;
-			case JObject jo:
-				w.WriteArrayHeader(jo.Count);
-				foreach (var p in jo.Properties()) Write(ref w, p.Value);
-				break;
-			case string s:
-				if (IsHex(s)) w.Write(Num(s)); else w.Write(s);
-				break;
-			case bool b: w.Write(b); break;
-			case double d: w.Write(d); break;
-			case float f: w.Write(f); break;
-			case IList list:
-				w.WriteArrayHeader(list.Count);
-				foreach (var item in list) Write(ref w, item);
-				break;
-			default: w.Write(Convert.ToInt64(o, CultureInfo.InvariantCulture)); break;
+			case JValue v: return Plain(v.Value);
+			case JObject jo: return jo.Properties().Select(p => Plain(p.Value)).ToArray();
+			case string s: return IsHex(s) ? Num(s) : s;
+			case IList list: return list.Cast<object>().Select(Plain).ToArray();
+			default: return o;
 			}
 		}
 
