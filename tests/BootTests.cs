@@ -155,7 +155,7 @@ public class BootTests
 		Assert.NotNull(((GameObject)Load(map, "Thm_Building_Atlas.dat")).GetComponent<UIAtlas>());
 		Assert.Null(Load(map, "Missing.dat"));
 		// Character bundles come from the streaming assets, never downloaded.
-		Assert.NotNull(((GameObject)Load(App.CharaAssetManager, "Chara_Kitty.dat")).transform.Find("Talk"));
+		Assert.NotNull(((GameObject)Load(App.CharaAssetManager, "Chara_Cat.dat")).transform.Find("Talk"));
 	}
 
 	[Fact]

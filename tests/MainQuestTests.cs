@@ -102,7 +102,7 @@ public class MainQuestTests
 		Assert.True(Scene("Scene_MainQuest"));
 		// Start has not read the scripts yet.
 		var quest = (MainQuest)UnityEngine.Object.FindObjectOfType(typeof(MainQuest));
-		quest.questText = new[] { Engine.CreateTextAsset("00300001", "Wait 0.1\nDance 0 1\nCharaOpen 0 Chara_Kitty\n") };
+		quest.questText = new[] { Engine.CreateTextAsset("00300001", "Wait 0.1\nDance 0 1\nCharaOpen 0 Chara_Cat\n") };
 		Assert.True(Scene("Scene_GameMain"));
 		Assert.Contains("Error: ErrorCommand:Dance", Engine.Log);
 		Assert.True(CharaLoads(host));

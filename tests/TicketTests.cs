@@ -17,7 +17,7 @@ using Xunit;
 public class TicketTests
 {
 	/// <summary>A pack's store product id is this and the last digit of its template id (0x0021000N).</summary>
-	const string Sku = "hellokittykawaiitown.tickets.0024000";
+	const string Sku = "talrora.tickets.0024000";
 	/// <summary>The tiles at town level 3 with the reward flag: the free tile, then the packs with the store's prices.</summary>
 	static readonly string[] Listed = { "free ", "00210000 ¥99", "00210001 ¥250", "00210002 ¥450", "00210003 ¥850", "00210007 ¥100" };
 
@@ -96,7 +96,7 @@ public class TicketTests
 		Assert.Single(host.Server.State.CreditedReceipts);
 		Assert.Empty(InAppBillingPlugin.Owned);
 		Assert.Equal("43", Label("Market(Clone)/LabelTicket"));
-		Assert.Equal(new[] { "Sale", "250" }, AdXTracking.Events.Last().Skip(1).Take(2));
+		Assert.Equal(new[] { "Sale", Sku + "1" }, AdXTracking.Events.Last().Skip(1).Take(2));
 		Assert.Empty(Engine.Exceptions);
 	}
 
