@@ -128,6 +128,20 @@ public class BootTests
 	}
 
 	[Fact]
+	public void RefusedLoginRetriesTheStartWithoutDownloadingTheTablesAgain()
+	{
+		using var host = new ExampleHost();
+		TalroraNetRequest.PlayerID = 1; // not the server's player
+		Assert.False(host.Boot());
+		Assert.Equal(Localization.instance.Get("TITLE_001"), Assert.Single(PopUpWindow.Opened).Text);
+
+		TalroraNetRequest.PlayerID = 0;
+		Assert.True(host.Tap("PopUpWindow/ButtonOk"));
+		Assert.True(host.RunToMainMenu());
+		Assert.Equal(31, Downloads(host, "item/"));
+	}
+
+	[Fact]
 	public void FullDiskStopsBundleDownloads()
 	{
 		using var host = new ExampleHost();

@@ -230,7 +230,7 @@ public class GameDataTests : IClassFixture<GameDataHost>
 		var chara = Table<tm_character_tap_bonus_info>();
 		var friend = Table<tm_friend_tap_bonus_info>();
 
-		// Normal: neither the ticket bonus (3) nor the switched-off one (4); 70 to 25 otherwise.
+		// Normal: neither the ticket (3) nor the ticket-piece bonus (5) nor the switched-off one (4); 70 to 25 otherwise.
 		var normal = Draws(4000, () => chara.GetBonusNormal().bonus_id);
 		Assert.Equal(new[] { 1, 2 }, normal.Keys.OrderBy(k => k));
 		Assert.InRange(normal[1] / 4000.0, 70 / 95.0 - 0.03, 70 / 95.0 + 0.03);
@@ -297,6 +297,14 @@ public class GameDataTests : IClassFixture<GameDataHost>
 		Assert.Equal(1u, taps.GetFromPlayerId(10002).get_ticket_piece);
 		Assert.Null(taps.GetFromPlayerId(10003));
 		Assert.Equal(1700000500, taps.GetLastSendTime());
+		Assert.False(taps.GetFromPlayerId(10002).IsCanTapNow());
+	}
+
+	[Fact]
+	public void PlayLogsReadTheirEntries()
+	{
+		var log = List<roc_play_log_list>(ServerClassCode.roc_play_log_list, "play_log_list");
+		Assert.Equal((10004u, "Kuu", 2, 1700000700), log.roc_play_log_info.Select(l => (l.player_id, l.player_name, l.type, l.action_time)).Single());
 	}
 
 	[Fact]

@@ -108,6 +108,7 @@ public class QuestTrackingTests : IDisposable
 
 		// A main quest whose story is not shown yet comes first in Update and stays out of Displays.
 		Quests.Done(Id(1));
+		Assert.Equal((0, false), (Quests.GetMainQuestId(), MainQuest.IsShow()));
 		Quests.Fire(Id(6));
 		Assert.Equal(Id(6), Quests.GetMainQuestId());
 		Assert.True(MainQuest.IsShow());

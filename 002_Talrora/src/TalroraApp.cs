@@ -80,6 +80,7 @@ public class TalroraApp
 		while( results.Count < count ) yield return null;
 		if( results.Exists( r => r != AbstractDownloader.ResultCode.Success ) ) { Retry(); yield break; }
 		VersionManager.SaveRemoteVersion();
+		VersionManager.LoadLocalVersion();
 
 		MapObjectInfo.Init();
 		MapObjectInfo.AddShopList( ItemTemplateManager.Get<tm_shop_info>() );
