@@ -134,6 +134,8 @@ namespace Example
 			foreach (GameObject root in roots)
 				foreach (UISysFontLabel label in root.GetComponentsInChildren<UISysFontLabel>())
 					if (label.enabled) lines.Add(PathOf(label.transform) + ": " + label.Text + (label.color.r == 1 && label.color.g == 0 && label.color.b == 0 ? " (red)" : ""));
+			MainMenuController menu = MainMenuController.instance;
+			if (menu != null) lines.Add("menu: " + menu.mode + (menu.mode == MainMenuController.Mode.Put ? " " + PutMenuController.PutItemID.ToString("X8") : ""));
 			foreach (PopUpWindow popup in PopUpWindow.Opened) {
 				StringBuilder buttons = new StringBuilder();
 				foreach (Transform child in popup.transform)

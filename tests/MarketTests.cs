@@ -153,9 +153,8 @@ public class MarketTests
 	public void ABannerOpensTheTabOfItsItemCentredOnIt(string banner, int tab, int index)
 	{
 		using var host = Start();
-		MainMenuController.instance.bMarketFlg = true;
-		MainMenuController.instance.bannerItemID = banner;
-		Tap(host, "ButtonMarket");
+		ExampleHost.Find("ButtonBanner").GetComponent<MarketBanner>().itemID = banner;
+		Tap(host, "ButtonBanner");
 
 		Assert.Equal(Listed[tab], Tiles());
 		Assert.Equal(banner, Listed[tab][index].ToString("X8"));
@@ -201,6 +200,21 @@ public class MarketTests
 		Assert.Null(Market.instance);
 		Assert.True(GameObject.Find("Camera (Game)").GetComponent<UICamera>().enabled);
 		Assert.Equal("Scene_GameMain", Application.loadedLevelName);
+	}
+
+	[Theory]
+	[InlineData("ButtonTab00", true)] // the market reopens over the town on the tab tapped
+	[InlineData("ButtonReturn", false)]
+	public void LeavingTheTicketSceneReturnsToTheTown(string button, bool market)
+	{
+		using var host = Open();
+		Tap(host, "ButtonTabTicket", 0);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Scene_MarketTicket" && UICamera.allowInput));
+		Tap(host, button, 60);
+
+		Assert.Equal("Scene_GameMain", Application.loadedLevelName);
+		Assert.Equal(market, Market.instance != null);
+		if (market) Assert.Equal(Listed[House], Tiles());
 	}
 
 	[Fact]

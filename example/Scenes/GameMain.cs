@@ -14,6 +14,10 @@ namespace Example
 			UIButtonMessage market = ExampleHost.Child(menus, "ButtonMarket").AddComponent<UIButtonMessage>();
 			market.target = menus;
 			market.functionName = "OnClickMarket";
+			// A banner (the menu's banner list is not in the first commit) opening the market on its item.
+			UIButtonMessage banner = ExampleHost.Child(menus, "ButtonBanner").AddComponent<UIButtonMessage>();
+			banner.functionName = "Open";
+			banner.gameObject.AddComponent<MarketBanner>();
 
 			GameObject camera = ExampleHost.Root("Camera (Game)");
 			Engine.MarkMainCamera(camera.AddComponent<Camera>());
@@ -31,6 +35,19 @@ namespace Example
 		public static UISysFontLabel Label(GameObject parent, string path)
 		{
 			return ExampleHost.Child(parent, path).AddComponent<UISysFontLabel>();
+		}
+	}
+
+	/// <summary>Sets the main menu's banner item (template id, 8 hex digits) and opens the market.</summary>
+	public class MarketBanner : MonoBehaviour
+	{
+		public string itemID = "00120041";
+
+		void Open()
+		{
+			MainMenuController.instance.bMarketFlg = true;
+			MainMenuController.instance.bannerItemID = itemID;
+			Engine.SendMessage(MainMenuController.instance.gameObject, "OnClickMarket", null);
 		}
 	}
 }

@@ -32,9 +32,10 @@ public class UIButtonMessage : MonoBehaviour {
 	public GameObject target;
 	public string functionName;
 
-	/// <summary>A tap: calls functionName on target (or this object) with this object, when input is allowed and this button is enabled and active.</summary>
+	/// <summary>A tap: calls functionName on target (or this object) with this object, when input is allowed, this button is enabled and active, and the UICamera above it (if any) is enabled.</summary>
 	public void OnClick() {
 		if (!UICamera.allowInput || !enabled || !gameObject.activeInHierarchy || string.IsNullOrEmpty(functionName)) return;
+		for (Transform t = transform; t != null; t = t.parent) if (t.GetComponent<UICamera>() is UICamera c && !c.enabled) return;
 		Engine.SendMessage(target != null ? target : gameObject, functionName, gameObject);
 	}
 }

@@ -203,7 +203,7 @@ namespace UnityHost {
 		}
 		internal static List<GameObject> Subtree(GameObject root) {
 			List<GameObject> r = new List<GameObject> { root };
-			for (int i = 0; i < r.Count; i++) foreach (Transform c in r[i].tr.children) r.Add(c.go);
+			foreach (Transform c in root.tr.children.ToArray()) r.AddRange(Subtree(c.go));
 			return r;
 		}
 		static List<MonoBehaviour> Behaviours() {
