@@ -220,14 +220,33 @@ public class MarketTests
 	[Fact]
 	public void TitleSavesAndStopsTheQueueAndLoginStampIsPushed()
 	{
-		using (var host = Open()) {
-			string save = MCSystem.CachesDirectoryPath + "/" + MD5Hash.ComputeHash("savedata");
-			File.Delete(save);
-			Tap(host, "ButtonTitle", 30);
-			Assert.Equal("Scene_Title", Application.loadedLevelName);
-			Assert.True(File.Exists(save));
-			Assert.True(File.Exists(MCSystem.CachesDirectoryPath + "/" + MD5Hash.ComputeHash("asyncqueue")));
-			Assert.False(TalroraRequestManager.SharedInstance.IsAsyncQueueSavable);
+		string caches = Path.Combine(Path.GetTempPath(), "talrora-title-" + Guid.NewGuid().ToString("N"));
+		try {
+			using (var host = new ExampleHost(caches)) {
+				Assert.True(host.Boot());
+				Tap(host, "ButtonMarket");
+				Tap(host, "ButtonTabCoin", 2);
+				// The exchange can't reach the server, so it stays in the queue.
+				host.Server.Dispose();
+				Tap(host, "Grid/Coin(Clone)#1/Root");
+				Tap(host, "PopUpWindow/ButtonYes", 30);
+				string save = caches + "/" + MD5Hash.ComputeHash("savedata");
+				File.Delete(save);
+				Tap(host, "ButtonTitle", 30);
+				Assert.Equal("Scene_Title", Application.loadedLevelName);
+				Assert.True(File.Exists(save));
+				Assert.False(TalroraRequestManager.SharedInstance.IsAsyncQueueSavable);
+			}
+			// The next start sends the saved exchange once, after its login.
+			using (var host = new ExampleHost(caches)) {
+				Assert.True(host.Boot());
+				Assert.True(Engine.RunUntil(() => host.Server.State.Money == 23000));
+				host.Frames(30);
+				Assert.Equal(new[] { "Login", "RequestPaymentChange" }, host.Server.State.Commands);
+				Assert.Equal(20, host.Server.State.Tickets);
+			}
+		} finally {
+			Directory.Delete(caches, true);
 		}
 		using (var host = Open()) {
 			Tap(host, "ButtonLoginStamp", 30);

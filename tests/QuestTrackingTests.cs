@@ -25,7 +25,7 @@ public class QuestTrackingTests : IDisposable
 	[Fact]
 	public void ServerQuestListIsTrackedFiredAndDone()
 	{
-		int[] loaded = { 1, 2, 3, 4, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21 };
+		int[] loaded = { 1, 2, 3, 4, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23 };
 		Assert.Equal(loaded, Running());
 		Quests.Init();
 		Assert.Equal(loaded, Running());
@@ -36,7 +36,8 @@ public class QuestTrackingTests : IDisposable
 		// Cleared main, main, cleared others (list order), then others by level and progress.
 		int[] shown = Quests.Displays().Select(q => (int)q.quest_id - 0x00300000).ToArray();
 		Assert.Equal(new[] { 1, 4, 7, 9, 12, 3 }, shown.Take(6));
-		Assert.Equal(loaded.OrderBy(n => n), shown.OrderBy(n => n));
+		// Not shown: a quest with draw_flag 0 (22) and one whose open_time is still ahead (23).
+		Assert.Equal(loaded.Except(new[] { 22, 23 }).OrderBy(n => n), shown.OrderBy(n => n));
 
 		// Done closes and drops a quest and fires those its clearing unlocks (tm_unlock_trigger_info).
 		quest_info done = Quests.Get(Id(4));
@@ -47,8 +48,8 @@ public class QuestTrackingTests : IDisposable
 		// Fire appends a new quest, or restarts a running one in place.
 		Quests.Fire(Id(6));
 		Quests.Fire(Id(2));
-		Assert.Equal(new[] { 5, 6 }, Running().Skip(18));
-		Assert.Equal(20, Running().Length);
+		Assert.Equal(new[] { 5, 6 }, Running().Skip(20));
+		Assert.Equal(22, Running().Length);
 	}
 
 	[Fact]

@@ -249,6 +249,7 @@ public class TicketTests
 		if (!tile) return;
 		Tap(host, "Grid/Purchase(Clone)#0/Root", 40);
 
+		Assert.Equal("RequestTapRewardQuaryInfo", host.Server.State.Commands.Last());
 		Assert.Equal(new[] { "SetUserID " + GameDataManager.PlayerInfo.player_id, "ShowOffers" }, TapjoyPlugin.Calls);
 		Assert.Equal("Scene_MarketTicket", Application.loadedLevelName);
 		Assert.True(UICamera.allowInput);
