@@ -3,6 +3,6 @@
 /// </summary>
 public static class GameMainManager
 {
-	/// <summary>True while the store UI is up: the clock is not corrected then.</summary>
+	/// <summary>True while the store UI is up (meant to hold off clock corrections; none of these scripts reads it).</summary>
 	public static bool bDisableFixTime;
 }
