@@ -133,7 +133,7 @@ namespace Example
 			roots.RemoveAll(r => r == null);
 			foreach (GameObject root in roots)
 				foreach (UISysFontLabel label in root.GetComponentsInChildren<UISysFontLabel>())
-					if (label.enabled) lines.Add(PathOf(label.transform) + ": " + label.Text + (label.color.r == 1 && label.color.g == 0 && label.color.b == 0 ? " (red)" : ""));
+					if (label.enabled) lines.Add(PathOf(label.transform) + ": " + label.Text + (IsRed(label) ? " (red)" : ""));
 			MainMenuController menu = MainMenuController.instance;
 			if (menu != null) lines.Add("menu: " + menu.mode + (menu.mode == MainMenuController.Mode.Put ? " " + PutMenuController.PutItemID.ToString("X8") : ""));
 			foreach (PopUpWindow popup in PopUpWindow.Opened) {
@@ -143,6 +143,12 @@ namespace Example
 				lines.Add("popup: " + popup.Text.Replace("\n", " ") + buttons);
 			}
 			return lines;
+		}
+
+		/// <summary>The red the market gives a price or limit the player can't meet.</summary>
+		public static bool IsRed(UISysFontLabel label)
+		{
+			return label.color.r == 1 && label.color.g == 0 && label.color.b == 0;
 		}
 
 		public void Dispose()

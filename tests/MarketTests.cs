@@ -75,11 +75,6 @@ public class MarketTests
 		return PopUpWindow.Opened.Single().Text;
 	}
 
-	static bool Red(UISysFontLabel label)
-	{
-		return label.color.r == 1 && label.color.g == 0 && label.color.b == 0;
-	}
-
 	static string Loc(string key) { return Localization.instance.Get(key); }
 
 	[Fact]
@@ -105,7 +100,7 @@ public class MarketTests
 		Assert.True(host.Drag("MoveList/Panel", -720));
 		host.Frames(2);
 		Assert.Equal("1/1", Info("Label_number"));
-		Assert.True(Red(Label("Information00(Clone)/Label/Label_number")));
+		Assert.True(ExampleHost.IsRed(Label("Information00(Clone)/Label/Label_number")));
 		Assert.Equal(Loc("MARKET_009"), Label("Grid/Item(Clone)#5/Root/Unlock2/Level").Text);
 		Assert.Equal("Lv.5", Label("Grid/Item(Clone)#7/Root/Unlock/Level").Text);
 		Assert.Empty(Engine.Exceptions);
@@ -115,8 +110,8 @@ public class MarketTests
 	public void ShortPricesAreRedAndOfferTheCoinOrTicketTab()
 	{
 		using var host = Open(House);
-		Assert.True(Red(Label("Grid/Item(Clone)#2/Root/money")));
-		Assert.False(Red(Label("Grid/Item(Clone)#1/Root/money")));
+		Assert.True(ExampleHost.IsRed(Label("Grid/Item(Clone)#2/Root/money")));
+		Assert.False(ExampleHost.IsRed(Label("Grid/Item(Clone)#1/Root/money")));
 		Tap(host, "Grid/Item(Clone)#2/Root");
 		Assert.Equal(Loc("MARKET_004"), Popup());
 		Tap(host, "PopUpWindow/ButtonYes", 2);
@@ -124,7 +119,7 @@ public class MarketTests
 
 		Tap(host, Tabs[Special], 2);
 		Assert.Equal("50", Label("Grid/Item(Clone)#1/Root/money").Text);
-		Assert.True(Red(Label("Grid/Item(Clone)#1/Root/money")));
+		Assert.True(ExampleHost.IsRed(Label("Grid/Item(Clone)#1/Root/money")));
 		Tap(host, "Grid/Item(Clone)#1/Root");
 		Assert.Equal(Loc("MARKET_005"), Popup());
 		Tap(host, "PopUpWindow/ButtonYes", 30);
@@ -181,7 +176,7 @@ public class MarketTests
 		Assert.Equal("RequestPaymentChange", host.Server.State.Commands.Last());
 
 		// 50 tickets are more than the 20 left: the ticket tab is offered instead.
-		Assert.True(Red(Label("Grid/Coin(Clone)#2/Root/money")));
+		Assert.True(ExampleHost.IsRed(Label("Grid/Coin(Clone)#2/Root/money")));
 		Tap(host, "Grid/Coin(Clone)#2/Root");
 		Assert.Equal(Loc("MARKET_005"), Popup());
 		Tap(host, "PopUpWindow/ButtonYes", 30);
