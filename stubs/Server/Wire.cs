@@ -1,12 +1,10 @@
 // Stand-in for the game servers' wire encodings: msgpack (old spec, raw strings), zlib, TripleDES, XOR mask, MD5 names.
 using System;
-using System.Buffers;
 using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using MessagePack;
 using Newtonsoft.Json.Linq;
 
 namespace ServerStandIn {
@@ -29,28 +27,6 @@ namespace ServerStandIn {
 			case string s: return IsHex(s) ? Num(s) : s;
 			case IList list: return list.Cast<object>().Select(Plain).ToArray();
 			default: return o;
-			}
-		}
-
-		/// <summary>Arrays become object[], integers long, raw strings string.</summary>
-		public static object Unpack(byte[] data) {
-			var r = new MessagePackReader(data);
-			return Read(ref r);
-		}
-
-		static object Read(ref MessagePackReader r) {
-			switch (r.NextMessagePackType) {
-			case MessagePackType.Integer:
-				return r.NextCode == MessagePackCode.UInt64 ? (long)r.ReadUInt64() : r.ReadInt64();
-			case MessagePackType.Float: return r.ReadDouble();
-			case MessagePackType.Boolean: return r.ReadBoolean();
-			case MessagePackType.String: return r.ReadString();
-			case MessagePackType.Binary: return Encoding.UTF8.GetString(r.ReadBytes().Value.ToArray());
-			case MessagePackType.Array:
-				var items = new object[r.ReadArrayHeader()];
-				for (int i = 0; i < items.Length; i++) items[i] = Read(ref r);
-				return items;
-			default: r.Skip(); return null;
 			}
 		}
 
@@ -77,7 +53,16 @@ namespace ServerStandIn {
 		}
 
 		public static object Unmasked(byte[] body) {
-			return Unpack(Ionic.Zlib.ZlibStream.UncompressBuffer(Xor((byte[])body.Clone())));
+			return Text(new MsgPack.BoxingPacker().Unpack(Ionic.Zlib.ZlibStream.UncompressBuffer(Xor((byte[])body.Clone()))));
+		}
+
+		/// <summary>Raw strings as text, inside arrays too.</summary>
+		static object Text(object o) {
+			switch (o) {
+			case byte[] raw: return Encoding.UTF8.GetString(raw);
+			case object[] items: return Array.ConvertAll(items, Text);
+			default: return o;
+			}
 		}
 
 		static byte[] Xor(byte[] data) {
