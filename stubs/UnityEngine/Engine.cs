@@ -40,7 +40,8 @@ namespace UnityHost {
 		static readonly List<GameObject> loadObjects = new List<GameObject>();
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		static readonly Dictionary<string, Type> java = new Dictionary<string, Type>();
-		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
+		/// <summary>By type and name: each method with its one parameter's type (null when it takes none).</summary>
+		static readonly Dictionary<(Type, string), (MethodInfo m, Type p)[]> methods = new Dictionary<(Type, string), (MethodInfo m, Type p)[]>();
 		static ConcurrentQueue<string[]> javaQueue = new ConcurrentQueue<string[]>();
 		internal static bool building, loading;
 		static bool inStep, inLoad;
@@ -373,18 +374,20 @@ namespace UnityHost {
 		internal static bool Call(object target, string name, object arg = null) {
 			if (!(target is MonoBehaviour)) return false;
 			Type type = target.GetType();
-			if (!methods.TryGetValue((type, name), out MethodInfo[] found)) {
-				List<MethodInfo> l = new List<MethodInfo>();
+			if (!methods.TryGetValue((type, name), out var found)) {
+				var l = new List<(MethodInfo, Type)>();
 				for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
-					foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (mi.Name == name && mi.GetParameters().Length <= 1) l.Add(mi);
+					foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						ParameterInfo[] ps = mi.Name == name ? mi.GetParameters() : null;
+						if (ps != null && ps.Length <= 1) l.Add((mi, ps.Length == 0 ? null : ps[0].ParameterType));
+					}
 				methods[(type, name)] = found = l.ToArray();
 			}
-			MethodInfo m = Array.Find(found, x => x.GetParameters().Length == 1 && Accepts(x.GetParameters()[0].ParameterType, arg) && arg != null)
-				?? Array.Find(found, x => x.GetParameters().Length == 0)
-				?? Array.Find(found, x => Accepts(x.GetParameters()[0].ParameterType, arg));
-			if (m == null) return false;
-			try { m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null); }
+			var hit = Array.Find(found, x => x.p != null && Accepts(x.p, arg) && arg != null);
+			if (hit.m == null) hit = Array.Find(found, x => x.p == null);
+			if (hit.m == null) hit = Array.Find(found, x => Accepts(x.p, arg));
+			if (hit.m == null) return false;
+			try { hit.m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, hit.p == null ? null : new[] { arg }, null); }
 			catch (Exception e) { Report(e); }
 			return true;
 		}
