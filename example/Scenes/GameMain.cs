@@ -11,13 +11,9 @@ namespace Example
 			GameObject menus = ExampleHost.Root("Menus");
 			MainMenuController menu = menus.AddComponent<MainMenuController>();
 			menu.marketPrefab = MarketScene.BuildPrefab();
-			UIButtonMessage market = ExampleHost.Child(menus, "ButtonMarket").AddComponent<UIButtonMessage>();
-			market.target = menus;
-			market.functionName = "OnClickMarket";
+			MarketScene.Button(menus, "ButtonMarket", menus, "OnClickMarket");
 			// A banner (the menu's banner list is not in the first commit) opening the market on its item.
-			UIButtonMessage banner = ExampleHost.Child(menus, "ButtonBanner").AddComponent<UIButtonMessage>();
-			banner.functionName = "Open";
-			banner.gameObject.AddComponent<MarketBanner>();
+			MarketScene.Button(menus, "ButtonBanner", null, "Open").AddComponent<MarketBanner>();
 
 			GameObject camera = ExampleHost.Root("Camera (Game)");
 			Engine.MarkMainCamera(camera.AddComponent<Camera>());

@@ -52,7 +52,7 @@ namespace Example
 			ExampleHost.Child(tab, "Background").AddComponent<UISprite>();
 		}
 
-		static GameObject Button(GameObject parent, string path, GameObject target, string handler)
+		internal static GameObject Button(GameObject parent, string path, GameObject target, string handler)
 		{
 			GameObject go = ExampleHost.Child(parent, path);
 			UIButtonMessage message = go.AddComponent<UIButtonMessage>();
