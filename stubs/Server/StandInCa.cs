@@ -41,8 +41,9 @@ namespace ServerStandIn {
 						req.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(req.PublicKey, false));
 						var made = req.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
 						Directory.CreateDirectory(dir);
-						File.WriteAllBytes(file, made.Export(X509ContentType.Pfx));
-						cert = X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pfx), null, X509KeyStorageFlags.Exportable);
+						byte[] pfx = made.Export(X509ContentType.Pfx);
+						File.WriteAllBytes(file, pfx);
+						cert = X509CertificateLoader.LoadPkcs12(pfx, null, X509KeyStorageFlags.Exportable);
 					}
 				}
 				using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser)) {

@@ -31,8 +31,7 @@ namespace UnityEngine {
 		}
 		public T GetComponent<T>() {
 			Check();
-			foreach (Component c in components) if (!c.destroyed && c is T r) return r;
-			return default(T);
+			return (T)(object)GetComponent(typeof(T));
 		}
 		internal Component GetComponent(Type type) {
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;

@@ -33,9 +33,7 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original) { return Engine.Clone(original); }
 		public static Object FindObjectOfType(Type type) {
 			foreach (GameObject g in Engine.objects.ToArray())
-				if (!g.destroyed && g.activeInHierarchy)
-					foreach (Component c in g.components)
-						if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+				if (!g.destroyed && g.activeInHierarchy && g.GetComponent(type) is Component c) return c;
 			return null;
 		}
 	}
