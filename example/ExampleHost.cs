@@ -16,6 +16,8 @@ namespace Example
 	public class ExampleHost : IDisposable
 	{
 		static readonly List<GameObject> roots = new List<GameObject>();
+		/// <summary>The app name analytics hits carry (GoogleAnalytics.appName, an Inspector value).</summary>
+		public const string AppName = "Town Example";
 		readonly bool ownCaches;
 
 		public GameServer Server { get; private set; }
@@ -50,10 +52,18 @@ namespace Example
 			Engine.RegisterScene("Scene_MarketTicket", MarketTicketScene.Build);
 			Engine.RegisterScene("Scene_RewardAds", MarketTicketScene.BuildRewardAds);
 
-			// The start scene's objects: the store receiver (found by name by the billing plugin),
-			// and, kept through scene loads, the fade overlay and the store listener.
+			StartScene();
+		}
+
+		/// <summary>
+		/// The start scene's objects: the store receiver (found by name by the billing plugin), and,
+		/// kept through scene loads, the fade overlay, analytics (which keeps itself) and the store listener.
+		/// </summary>
+		public static void StartScene()
+		{
 			new GameObject("IABReceiver").AddComponent<IABReceiver>();
 			GameObject.DontDestroyOnLoad(new GameObject("Fade").AddComponent<Fade>());
+			new GameObject("GoogleAnalytics").AddComponent<GoogleAnalytics>().appName = AppName;
 			GameObject.DontDestroyOnLoad(new GameObject("StoreKitEventListener").AddComponent<StoreKitEventListener>());
 		}
 
@@ -73,7 +83,7 @@ namespace Example
 		public bool RunToMainMenu()
 		{
 			Engine.RunUntil(() => {
-				Tap("MainQuest/Balloon(Clone)");
+				Tap("MainQuestViewer/MainQuest(Clone)/Balloon(Clone)");
 				return MainMenuController.instance != null || PopUpWindow.Opened.Count > 0;
 			});
 			Frames(20);

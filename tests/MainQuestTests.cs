@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class MainQuestTests
 {
-	const string Balloon = "MainQuest/Balloon(Clone)";
+	const string Balloon = "MainQuestViewer/MainQuest(Clone)/Balloon(Clone)";
 
 	static bool Run(Func<bool> done) { return Engine.RunUntil(done); }
 	static bool Scene(string name) { return Run(() => Application.loadedLevelName == name); }
@@ -78,7 +78,7 @@ public class MainQuestTests
 				Animation cam = null;
 				Assert.True(Run(() => (cam = GameObject.Find("Camera (Default)").GetComponent<Animation>()) != null));
 				Assert.True(cam.IsPlaying("QuestEv_Open_Cam"));
-				Assert.True(GameObject.Find("MainQuest/QuestEv").GetComponent<Animation>().IsPlaying("QuestEv_Open_Door"));
+				Assert.True(GameObject.Find("MainQuestViewer/MainQuest(Clone)/QuestEv").GetComponent<Animation>().IsPlaying("QuestEv_Open_Door"));
 				Assert.True(Scene("Scene_GameMain"));
 				Assert.Equal(1f, Fade.SharedInstance.color.a);
 				Assert.False(MainQuest.IsShow());

@@ -190,9 +190,11 @@ public class MarketTests
 	public void BackAndPhotoModeCloseTheMarketOverTheTown(string button, MainMenuController.Mode mode)
 	{
 		using var host = Open();
+		Assert.False(TouchWorld.SharedInstance.IsTouchEnabled);
 		Tap(host, button);
 		Assert.Equal(mode, MainMenuController.instance.mode);
 		Assert.Null(Market.instance);
+		Assert.True(TouchWorld.SharedInstance.IsTouchEnabled);
 		Assert.True(GameObject.Find("Camera (Game)").GetComponent<UICamera>().enabled);
 		Assert.Equal("Scene_GameMain", Application.loadedLevelName);
 	}

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AndroidStandIn;
+using Example;
 using ServerStandIn;
 using Talrora;
 using Talrora.Net;
@@ -123,7 +124,7 @@ public class SocialTests : IDisposable
 			Language = SystemLanguage.English, DeviceModel = "Nexus 5" });
 		GameDataManager.TownInfo = new roc_town_info { level = 12 };
 		GameDataManager.PlayerInfo = new roc_player_info { player_id = 4242 };
-		new GameObject("GoogleAnalytics").AddComponent<GoogleAnalytics>().appName = "Talrora Town";
+		ExampleHost.StartScene();
 		Engine.Step();
 
 		GoogleAnalytics.instance.LogScreen("Market/Top");
@@ -134,7 +135,7 @@ public class SocialTests : IDisposable
 
 		var hits = server.State.AnalyticsHits.ToDictionary(h => h.GetValueOrDefault("ea") ?? h["t"]);
 		var screen = hits["screenview"];
-		Assert.Equal(("Market/Top", "1280x720", "English", "Talrora Town", "device-0001", "UA-00000000-0"),
+		Assert.Equal(("Market/Top", "1280x720", "English", ExampleHost.AppName, "device-0001", "UA-00000000-0"),
 			(screen["cd"], screen["sr"], screen["ul"], screen["an"], screen["cid"], screen["tid"]));
 		foreach (var ea in new[] { "tap_free_ticket", "end", "purchase_ticket" }) {
 			var hit = hits[ea];
@@ -145,7 +146,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(("MiniGame", "Fish & Chips", "1200"), (hits["end"]["ec"], hits["end"]["el"], hits["end"]["cd6"]));
 		Assert.Equal(("Market", "00210001"), (hits["purchase_ticket"]["ec"], hits["purchase_ticket"]["el"]));
 		var urls = string.Join("\n", server.RequestLog);
-		foreach (var escaped in new[] { "&cd=Market%2fTop&", "&an=Talrora+Town&", "&el=Fish+%26+Chips&", "&cd3=Town_Level%3a12&", "&cd5=Nexus+5&" })
+		foreach (var escaped in new[] { "&cd=Market%2fTop&", "&an=Town+Example&", "&el=Fish+%26+Chips&", "&cd3=Town_Level%3a12&", "&cd5=Nexus+5&" })
 			Assert.Contains(escaped, urls);
 		Assert.All(server.RequestLog, l => Assert.StartsWith("GET http://www.google-analytics.com/collect?v=1&", l));
 	}

@@ -51,6 +51,13 @@ public class MainMenuController : MonoBehaviour
 		OpenMarket();
 	}
 
+	/// <summary>A banner's tap: opens the market as OnClickMarket does, on the tab of the banner's item (template id as eight upper-case hex digits), centred on it.</summary>
+	public void OnClickBanner( string itemID ) {
+		bMarketFlg = true;
+		bannerItemID = itemID;
+		OnClickMarket();
+	}
+
 	/// <summary>Town touches stay off until Market.Destroy turns them back on.</summary>
 	void OpenMarket() {
 		GameObject market = Instantiate( marketPrefab ) as GameObject;

@@ -5,9 +5,10 @@ public class MainQuestViewer : MonoBehaviour {
 	public GameObject mainQuestPrefab;
 	public MainQuestViewer() {
 	}
-	void Start ()
+	void Awake ()
 	{
-		// Creates the quest prefab as a child, so its Start runs questPath matching.
+		// Creates the quest prefab as a child while the scene loads, so it gets OnLevelWasLoaded
+		// before its Start runs questPath matching.
 		GameObject obj = Instantiate(mainQuestPrefab) as GameObject;
 		obj.transform.parent = transform;
 	}

@@ -164,6 +164,6 @@ public class TalroraSceneManager
 	private void Load( string scene, Hashtable options )
 	{
 		sceneOptions = options ?? new Hashtable();
-		UnityHost.Engine.LoadScene( scene );
+		Application.LoadLevel( scene );
 	}
 }

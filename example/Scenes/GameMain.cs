@@ -1,4 +1,4 @@
-// Scene builder for Scene_GameMain: the main menu (with its market button and prefab), the game camera and the player header.
+// Scene builder for Scene_GameMain: the main menu (with its market button and prefab), the town's touch handler, the game camera and the player header.
 using UnityEngine;
 using UnityHost;
 
@@ -14,6 +14,7 @@ namespace Example
 			MarketScene.Button(menus, "ButtonMarket", menus, "OnClickMarket");
 			// A banner (the menu's banner list is not in the first commit) opening the market on its item.
 			MarketScene.Button(menus, "ButtonBanner", null, "Open").AddComponent<MarketBanner>();
+			new GameObject("TouchWorld").AddComponent<TouchWorld>();
 
 			GameObject camera = ExampleHost.Root("Camera (Game)");
 			Engine.MarkMainCamera(camera.AddComponent<Camera>());
@@ -34,16 +35,14 @@ namespace Example
 		}
 	}
 
-	/// <summary>Sets the main menu's banner item (template id, 8 hex digits) and opens the market.</summary>
+	/// <summary>A banner's item (template id, 8 hex digits), a scene value; a tap opens the market on it.</summary>
 	public class MarketBanner : MonoBehaviour
 	{
 		public string itemID = "00120041";
 
 		void Open()
 		{
-			MainMenuController.instance.bMarketFlg = true;
-			MainMenuController.instance.bannerItemID = itemID;
-			Engine.SendMessage(MainMenuController.instance.gameObject, "OnClickMarket", null);
+			MainMenuController.instance.OnClickBanner(itemID);
 		}
 	}
 }

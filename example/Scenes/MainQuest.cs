@@ -1,4 +1,4 @@
-// Scene builder for Scene_MainQuest: the story player with the quest scripts shipped in Resources/MainQuest, its balloon, effect, door and menu camera.
+// Scene builder for Scene_MainQuest: the viewer that makes the story player (the quest scripts shipped in Resources/MainQuest, its balloon, effect and door), and the menu camera.
 using System;
 using System.IO;
 using UnityEngine;
@@ -10,7 +10,12 @@ namespace Example
 	{
 		public static void Build()
 		{
-			GameObject root = ExampleHost.Root("MainQuest");
+			ExampleHost.Root("MainQuestViewer").AddComponent<MainQuestViewer>().mainQuestPrefab = Engine.BuildPrefab("MainQuest", Player);
+			ExampleHost.Root("Camera (Default)").AddComponent<Camera>();
+		}
+
+		static void Player(GameObject root)
+		{
 			MainQuest quest = root.AddComponent<MainQuest>();
 			// One script per quest, named by its id in eight hex digits.
 			string[] files = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "MainQuest"), "*.txt");
@@ -29,7 +34,6 @@ namespace Example
 			quest.animeOpenDoor = Engine.CreateClip("QuestEv_Open_Door", 1f, WrapMode.Once);
 			quest.animeOpenCamera = Engine.CreateClip("QuestEv_Open_Cam", 1f, WrapMode.Once);
 			ExampleHost.Child(root, "QuestEv").AddComponent<Animation>();
-			ExampleHost.Root("Camera (Default)").AddComponent<Camera>();
 		}
 
 		static void Clip(Animation animation, string name, float length)

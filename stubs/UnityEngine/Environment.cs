@@ -17,6 +17,7 @@ namespace UnityEngine {
 
 	public sealed class Application {
 		public static string loadedLevelName { get { return Engine.levelName; } }
+		public static void LoadLevel(string name) { Engine.LoadScene(name); }
 		public static string streamingAssetsPath { get { return Engine.Settings.StreamingAssetsPath; } }
 		public static SystemLanguage systemLanguage { get { return Engine.Settings.Language; } }
 		public static NetworkReachability internetReachability { get { return Engine.Settings.Reachability; } }
