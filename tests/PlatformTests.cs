@@ -89,8 +89,14 @@ public class PlatformTests
 	{
 		Assert.Equal("", GCMManager.RegistrationId);
 		GCMManager.Register("sender-1");
-		Java.GCMPlugin.RegistrationId = "reg-1";
-		Assert.Equal(("sender-1", "reg-1"), (Java.GCMPlugin.SenderId, GCMManager.RegistrationId));
+		for (int i = 0; i < 3; i++) Engine.Step();
+		string id = GCMManager.RegistrationId;
+		Assert.NotEmpty(id);
+		Engine.Reset(); // a later start of the device
+		GCMManager.Register("sender-1");
+		Assert.Equal(("sender-1", id), (Java.GCMPlugin.SenderId, GCMManager.RegistrationId));
+		GCMManager.Register("sender-2");
+		Assert.NotEqual(id, GCMManager.RegistrationId);
 		Assert.False(GCMManager.IsRegisteredOnServer());
 		GCMManager.SetRegisteredOnServer(true);
 		Assert.True(GCMManager.IsRegisteredOnServer());

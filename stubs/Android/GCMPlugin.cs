@@ -1,4 +1,7 @@
-// Stand-in for the push (GCM) Java plugin (jp.co.meldavel.gcmplugin): no registration id unless a test sets one.
+// Stand-in for the push (GCM) Java plugin (jp.co.meldavel.gcmplugin) and the push service: Register gives the device an id computed from the sender id and the device id.
+using System;
+using System.Security.Cryptography;
+using System.Text;
 using UnityHost;
 
 namespace AndroidStandIn
@@ -6,13 +9,12 @@ namespace AndroidStandIn
 	[JavaClass("jp.co.meldavel.gcmplugin.GCMPlugin")]
 	public class GCMPlugin
 	{
-		/// <summary>Test hook: the id the device has from the push service ("" = none).</summary>
-		public static string RegistrationId = "";
+		static string registrationId = "";
 		public static string Receiver, SenderId;
 		public static bool RegisteredOnServer;
 
 		public static void HostReset() {
-			RegistrationId = "";
+			registrationId = "";
 			Receiver = SenderId = null;
 			RegisteredOnServer = false;
 		}
@@ -22,11 +24,12 @@ namespace AndroidStandIn
 		}
 
 		public string GetRegistrationId() {
-			return RegistrationId;
+			return registrationId;
 		}
 
 		public void Register(string senderId) {
 			SenderId = senderId;
+			registrationId = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(senderId + "/" + Engine.Settings.DeviceUniqueIdentifier)));
 		}
 
 		public void SetRegisteredOnServer(bool registered) {
