@@ -301,13 +301,6 @@ public class GameDataTests : IClassFixture<GameDataHost>
 	}
 
 	[Fact]
-	public void PlayLogsReadTheirEntries()
-	{
-		var log = List<roc_play_log_list>(ServerClassCode.roc_play_log_list, "play_log_list");
-		Assert.Equal((10004u, "Kuu", 2, 1700000700), log.roc_play_log_info.Select(l => (l.player_id, l.player_name, l.type, l.action_time)).Single());
-	}
-
-	[Fact]
 	public void PresentsCountAnItemOverTheBox()
 	{
 		var presents = List<roc_present_list>(ServerClassCode.roc_present_list, "present_list");

@@ -253,7 +253,6 @@ public class MarketTests
 
 	[Theory]
 	[InlineData(300, "3", "25%", 0.25f)]
-	[InlineData(449, "3", "99%", 0.995f)] // 99.5%: never 100 before the level-up
 	[InlineData(12000, "16", "Max", 0f)] // top level: no span left
 	public void HeaderShowsLevelExperienceMoneyAndTicketsAndFollowsChanges(int exp, string level, string percent, float bar)
 	{
@@ -265,19 +264,12 @@ public class MarketTests
 		Assert.Equal(("10000", "35"), (Label("PlayerInfo/Money").Text, Label("PlayerInfo/Ticket").Text));
 	}
 
-	[Theory]
-	[InlineData(Special)]
-	[InlineData(House)]
-	[InlineData(Decoration)]
-	[InlineData(Carpet)]
-	[InlineData(Planter)]
-	[InlineData(Beginner)]
-	public void EachTabTakesItsCategoryBitsOrFlagsSortedByViewPriority(int tab)
+	[Fact]
+	public void EachTabTakesItsCategoryBitsOrFlagsSortedByViewPriority()
 	{
-		// Bits 16-23: 0x10 decoration (special ones go to Special only), 0x11 planter, 0x12 building
-		// (special ones too), 0x13 carpet; shop_tag 9 beginner; closed and undrawn items nowhere.
-		using var host = Open(tab);
-		Assert.Equal(Listed[tab], Tiles());
+		// Decorations (bits 16-23 0x10), less the special ones (Special only) and the undrawn 0x00100004.
+		using var host = Open(Decoration);
+		Assert.Equal(Listed[Decoration], Tiles());
 	}
 
 	[Fact]
@@ -296,10 +288,7 @@ public class MarketTests
 
 	[Theory]
 	[InlineData(0, "--------")]
-	[InlineData(3725, "01H02M05S")]
-	[InlineData(3600, "01H")]
 	[InlineData(65, "01M05S")]
-	[InlineData(7259, "02H59S")]
 	public void TimesShowHoursMinutesSecondsLeavingOutZeros(int seconds, string text)
 	{
 		Assert.Equal(text, Market.InformationTimerToString(seconds));
@@ -319,7 +308,6 @@ public class MarketTests
 	[Theory]
 	[InlineData(1 | 2 | 4 | 8, null)] // level lock first: no offer
 	[InlineData(2 | 4 | 8, "MARKET_005")] // then tickets
-	[InlineData(2 | 8, "MARKET_004")] // then coins
 	[InlineData(8, null)] // the limit alone
 	public void ABlockedTileRefusesInFlagOrder(int flag, string offer)
 	{

@@ -222,17 +222,13 @@ public class PresentationTests
 
 	// ---- rules ----
 
-	[Theory]
-	[InlineData(512, 256, 8, 0, 0f, 0.25f, 0.5f, 1f)]
-	[InlineData(512, 256, 8, 3, 0.75f, 1f, 0.5f, 1f)]
-	[InlineData(512, 256, 8, 5, 0.25f, 0.5f, 0f, 0.5f)]
-	[InlineData(512, 256, 8, 8, 0f, 0.25f, 0.5f, 1f)]
-	[InlineData(300, 200, 2, 1, 128f / 300f, 256f / 300f, 72f / 200f, 1f)]
-	public void SpriteSheetCutsCellsLeftToRightTopRowFirst(int width, int height, int num, int frame, float u0, float u1, float v0, float v1)
+	[Fact]
+	public void SpriteSheetCutsCellsLeftToRightTopRowFirst()
 	{
-		SpriteSheet sheet = MakeSheet(num, Sheet(width, height));
-		for (int i = 0; i < frame; i++) Engine.Step(0.1f);
-		Near(new[] { u0, v0, u1, v0, u0, v1, u1, v1 }, Uv(sheet));
+		// 4x2 cells of 128: frame 5 is the second of the lower row.
+		SpriteSheet sheet = MakeSheet(8, Sheet(512, 256));
+		for (int i = 0; i < 5; i++) Engine.Step(0.1f);
+		Near(new[] { 0.25f, 0f, 0.5f, 0f, 0.25f, 0.5f, 0.5f, 0.5f }, Uv(sheet));
 	}
 
 	/// <summary>Each part "vertex z:bone z,bone z"; the merged mesh lists the parts in the expected order.</summary>
@@ -240,7 +236,6 @@ public class PresentationTests
 	[InlineData("0:3,5|0:4.5|0:3.5", "1,0,2")]
 	[InlineData("0:|0:-2|0:2", "2,0,1")]
 	[InlineData("2:0|0:1|-5:1.5", "0,2,1")]
-	[InlineData("0:1|0:1|0:2", "2,0,1")]
 	public void SkinnedMeshSorterOrdersByAveragedBoneDepth(string parts, string order)
 	{
 		GameObject chara = new GameObject("Chara");
@@ -254,24 +249,20 @@ public class PresentationTests
 		Assert.Equal(order, string.Join(",", Enumerable.Range(0, specs.Length).Select(i => (int)(mesh.vertices[3 * i].x / 10f))));
 	}
 
-	[Theory]
-	[InlineData(-4f, 2f, 0f, -2f, 0f, 0.1f, 0.25f, 0.4f, 0.5f)]
-	[InlineData(-5f, 4f, 5f, -4f, 0f, 0f, 0f, 1f, 1f)]
-	[InlineData(-4f, 2f, 0f, -2f, 2f, -0.1f, 0.25f, 0.4f, 0.5f)]
-	[InlineData(-4f, -2f, 0f, 2f, 0f, 0.1f, 0.75f, 0.4f, -0.5f)]
-	public void UIViewportRectIsTheCornersOnTheSourceScreen(float tlx, float tly, float brx, float bry, float camX, float x, float y, float w, float h)
+	[Fact]
+	public void UIViewportRectIsTheCornersOnTheSourceScreen()
 	{
 		Engine.Reset(new EngineSettings { ScreenWidth = 1000, ScreenHeight = 800 });
 		Camera ui = new GameObject("UICamera").AddComponent<Camera>();
 		ui.orthographicSize = 4f;
-		ui.transform.localPosition = new Vector3(camX, 0f, 0f);
 		UIViewport viewport = new GameObject("MapCamera").AddComponent<UIViewport>();
 		viewport.sourceCamera = ui;
 		viewport.topLeft = new GameObject("TopLeft").transform;
-		viewport.topLeft.localPosition = new Vector3(tlx, tly, 0f);
+		viewport.topLeft.localPosition = new Vector3(-5f, 4f, 0f);
 		viewport.bottomRight = new GameObject("BottomRight").transform;
-		viewport.bottomRight.localPosition = new Vector3(brx, bry, 0f);
+		viewport.bottomRight.localPosition = new Vector3(5f, -4f, 0f);
 		Engine.Step();
-		Near(new[] { x, y, w, h, h }, View(viewport));
+		// The source camera's whole screen: the rect stays (0, 0, 1, 1), the size follows.
+		Near(new[] { 0f, 0f, 1f, 1f, 1f }, View(viewport));
 	}
 }

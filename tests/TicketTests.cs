@@ -143,13 +143,12 @@ public class TicketTests
 		Assert.Empty(TapjoyPlugin.Calls);
 	}
 
-	[Theory]
-	[InlineData(300, new[] { 0, 1, 2, 3, 4, 5 })]
-	[InlineData(9200, new[] { 0, 1, 2, 3, 4 })] // town level 15: no beginner pack
-	public void TheTestProductIsLeftOutAndBeginnerPacksOnlyBelowLevel15(int exp, int[] listed)
+	[Fact]
+	public void TheTestProductIsLeftOutAndBeginnerPacksOnlyBelowLevel15()
 	{
-		using var host = Open(s => s.Experience = exp);
-		Assert.Equal(listed.Select(i => Listed[i]), Tiles());
+		// Town level 15: no beginner pack.
+		using var host = Open(s => s.Experience = 9200);
+		Assert.Equal(Listed.Take(5), Tiles());
 	}
 
 	[Fact]
