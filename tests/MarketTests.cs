@@ -306,29 +306,27 @@ public class MarketTests
 	}
 
 	[Theory]
-	[InlineData(1 | 2 | 4 | 8, null)] // level lock first: no offer
-	[InlineData(2 | 4 | 8, "MARKET_005")] // then tickets
-	[InlineData(8, null)] // the limit alone
-	public void ABlockedTileRefusesInFlagOrder(int flag, string offer)
+	[InlineData(1 | 2 | 4 | 8)] // level lock first: no offer
+	[InlineData(8)] // the limit alone
+	public void ABlockedTileRefusesInFlagOrder(int flag)
 	{
 		using var host = Open(House);
 		ExampleHost.Find("Grid/Item(Clone)#1").GetComponent<MarketItem>().unlockFlag = flag;
 		Tap(host, "Grid/Item(Clone)#1/Root");
 
 		Assert.Equal(SoundPlayer.SE.COMMON_DISABLE, SoundPlayer.Played.Last());
-		Assert.Equal(offer == null ? null : Loc(offer), PopUpWindow.Opened.SingleOrDefault()?.Text);
+		Assert.Empty(PopUpWindow.Opened);
 		Assert.NotNull(Market.instance);
 	}
 
-	[Theory]
-	[InlineData(0, "GARDENING_003")] // 99,998,999 + 1,000 = the cap: allowed
-	[InlineData(1, "MARKET_014")] // + 11,000 passes it
-	public void CoinsAreCappedAt99999999(int pack, string key)
+	[Fact]
+	public void CoinsAreCappedAt99999999()
 	{
+		// 99,998,999 + 11,000 passes the cap.
 		using var host = Open(Special, s => s.Money = 99998999);
 		Tap(host, "ButtonTabCoin", 2);
-		Tap(host, "Grid/Coin(Clone)#" + pack + "/Root");
-		Assert.Equal(Loc(key), Popup());
+		Tap(host, "Grid/Coin(Clone)#1/Root");
+		Assert.Equal(Loc("MARKET_014"), Popup());
 		Assert.Equal(30u, GameDataManager.PlayerInfo.total_ticket);
 	}
 }

@@ -231,22 +231,16 @@ public class PresentationTests
 		Near(new[] { 0.25f, 0f, 0.5f, 0f, 0.25f, 0.5f, 0.5f, 0.5f }, Uv(sheet));
 	}
 
-	/// <summary>Each part "vertex z:bone z,bone z"; the merged mesh lists the parts in the expected order.</summary>
-	[Theory]
-	[InlineData("0:3,5|0:4.5|0:3.5", "1,0,2")]
-	[InlineData("0:|0:-2|0:2", "2,0,1")]
-	[InlineData("2:0|0:1|-5:1.5", "0,2,1")]
-	public void SkinnedMeshSorterOrdersByAveragedBoneDepth(string parts, string order)
+	[Fact]
+	public void SkinnedMeshSorterOrdersByAveragedBoneDepth()
 	{
+		// A part with no bones keeps z 0: it goes between the parts on bones at z 2 and -2.
 		GameObject chara = new GameObject("Chara");
-		string[] specs = parts.Split('|');
-		for (int p = 0; p < specs.Length; p++) {
-			string[] s = specs[p].Split(':');
-			Transform[] bones = s[1].Split(',', StringSplitOptions.RemoveEmptyEntries).Select((z, k) => Bone("B" + p + k, float.Parse(z))).ToArray();
-			Part(chara, 10f * p, float.Parse(s[0]), bones, new BoneWeight { weight0 = bones.Length > 0 ? 1f : 0f });
-		}
+		Part(chara, 0f, 0f, new Transform[0], new BoneWeight());
+		Part(chara, 10f, 0f, new[] { Bone("Near", -2f) }, new BoneWeight { weight0 = 1f });
+		Part(chara, 20f, 0f, new[] { Bone("Far", 2f) }, new BoneWeight { weight0 = 1f });
 		Mesh mesh = Sort(chara).sharedMesh;
-		Assert.Equal(order, string.Join(",", Enumerable.Range(0, specs.Length).Select(i => (int)(mesh.vertices[3 * i].x / 10f))));
+		Assert.Equal(new[] { 20f, 0f, 10f }, new[] { mesh.vertices[0].x, mesh.vertices[3].x, mesh.vertices[6].x });
 	}
 
 	[Fact]

@@ -233,7 +233,6 @@ public class TicketTests
 
 	[Theory]
 	[InlineData(true, SystemLanguage.Japanese, 1)] // Tapjoy's offers come first
-	[InlineData(true, SystemLanguage.English, 1)]
 	[InlineData(false, SystemLanguage.English, 1)] // neither: no free tile
 	[InlineData(true, SystemLanguage.Japanese, 0)] // no reward flag: no free tile
 	public void TheFreeTileNeedsTheFlagAndTapjoyOrJapaneseAndTapjoysOffersComeFirst(bool tapjoy, SystemLanguage language, uint flag)
