@@ -259,7 +259,7 @@ public class GameDataTests : IClassFixture<GameDataHost>
 	public void FriendSlotsShowCountClearAndGrow()
 	{
 		roc_friend_list friends = GameDataManager.FriendList;
-		friend_info mimmy = friends.Get(10002);
+		friend_info tobi = friends.Get(10002);
 		int count = friends.GetFriendCount(), slots = friends.MaxCount;
 
 		Assert.Equal(new uint[] { 10002, 10003, 10004 }, friends.GetDisplays().Select(f => f.target_player_id).Where(id => id < 10005));
@@ -269,16 +269,16 @@ public class GameDataTests : IClassFixture<GameDataHost>
 		Assert.Equal((true, true, true), (friends.Get(10003).IsReqSend, friends.Get(10004).IsReqRecv, friends.Get(0).IsFree));
 		Assert.Null(friends.Get(99));
 		// New: a friend (not a request) for a week from the application, until visited.
-		Assert.Equal(new[] { true, false }, At(() => mimmy.IsNew, 1700604799, 1700604800));
+		Assert.Equal(new[] { true, false }, At(() => tobi.IsNew, 1700604799, 1700604800));
 		Assert.False(At(1700100001, () => friends.Get(10003).IsNew));
 		SaveDataManager.SaveData.friendVisit.visited.Add(10002);
-		Assert.False(At(1700000001, () => mimmy.IsNew));
+		Assert.False(At(1700000001, () => tobi.IsNew));
 		SaveDataManager.SaveData.friendVisit.visited.Remove(10002);
 
 		// Removing frees the slot; the slots stay.
 		friends.Remove(10002);
 		friends.Remove(99);
-		Assert.True(mimmy.IsFree);
+		Assert.True(tobi.IsFree);
 		Assert.DoesNotContain(friends.GetDisplays(), f => f.target_player_id == 10002);
 		Assert.Equal((count - 1, slots), (friends.GetFriendCount(), friends.MaxCount));
 		friends.AddFreeSpace(2);
