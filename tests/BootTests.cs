@@ -108,15 +108,17 @@ public class BootTests
 	}
 
 	[Fact]
-	public void BundleWithAWrongHashIsNotWrittenAndOkRetriesTheStart()
+	public void BundleWithAWrongHashIsNotWrittenAnUnreadableTableFailsAndOkRetriesTheStart()
 	{
 		using var host = new ExampleHost();
 		host.Server.State.CorruptBundles.Add("Thm_Building_Atlas.dat");
+		host.Server.State.CorruptBundles.Add("tm_quest_list");
 		Assert.False(host.Boot());
 
 		AssetBundleManager map = App.MapAssetManager;
 		string atlas = Path.Combine(map.LocalDataDirectory, MD5Hash.ComputeHash("Thm_Building_Atlas.dat"));
-		Assert.Equal(Result.ErrorFileHash, map.Result);
+		Assert.Equal((Result.ErrorFileHash, Result.ErrorUnknown), (map.Result, App.ItemTemplateManager.Result));
+		Assert.False(App.ItemTemplateManager.IsConnecting);
 		Assert.False(File.Exists(atlas));
 		Assert.False(File.Exists(App.VersionManager.VersionPath));
 
@@ -169,7 +171,24 @@ public class BootTests
 		Assert.NotNull(((GameObject)Load(map, "Thm_Building_Atlas.dat")).GetComponent<UIAtlas>());
 		Assert.Null(Load(map, "Missing.dat"));
 		// Character bundles come from the streaming assets, never downloaded.
-		Assert.NotNull(((GameObject)Load(App.CharaAssetManager, "Chara_Cat.dat")).transform.Find("Talk"));
+		AssetBundleManager chara = App.CharaAssetManager;
+		Assert.NotNull(((GameObject)Load(chara, "Chara_Cat.dat")).transform.Find("Talk"));
+
+		// A character still loading keeps ClearCacheAll waiting, though a gacha bundle loaded meanwhile.
+		UnityEngine.Object dog = null;
+		lock (host.Server.State) {
+			chara.Load("Chara_Dog.dat", (o, error) => dog = o);
+			Assert.NotNull(Load(App.GachaAssetManager, "Gacha_00000001.dat"));
+			MCCoroutineObject.ExecCoroutine(chara.ClearCacheAll());
+			host.Frames(2);
+		}
+		Assert.True(Engine.RunUntil(() => dog != null));
+		// An unreadable bundle calls back with nothing, and the next load reads it again.
+		host.Server.State.CorruptBundles.Add("Chara_Cat.dat");
+		Assert.Null(Load(chara, "Chara_Cat.dat"));
+		host.Server.State.CorruptBundles.Clear();
+		Assert.NotNull(Load(chara, "Chara_Cat.dat"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

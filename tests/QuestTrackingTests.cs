@@ -66,9 +66,9 @@ public class QuestTrackingTests : IDisposable
 			(1, 0, 1),      // 0 placed 0x00120003: none of 1
 			(6, 50, 1),     // 0 placed 0x00120011: 1 of 2
 			(2, 50, 2),     // 1 building level: 0x00120011 built = level 2 of 4
-			(7, 100, 100),  // 2 decoration 0x00150001 on 0x00120011: set (Left gives 100 then)
+			(7, 100, 0),    // 2 decoration 0x00150001 on 0x00120011: set
 			(8, 25, 3),     // 3 presents in total: 1 of 4
-			(9, 100, 1),    // 4 town size bit 1: sizeup_flag 1 (Left reads value_0 as a mask: left as it is)
+			(9, 100, 0),    // 4 town size bit 1: sizeup_flag 1
 			(10, 40, 3),    // 5 taps on chara 0x00600002 (save data): 2 of 5
 			(4, 100, 0),    // 6 logins: 5 of 5 (this login counted)
 			(3, 40, 6),     // 7 harvests in total: 4 of 10
@@ -99,6 +99,16 @@ public class QuestTrackingTests : IDisposable
 		// Fewer picture-book items than the quest's starting count.
 		GameDataManager.PictureBookList.Get(0x00160001).get_item_count = 1;
 		Assert.Equal((0, 7), (Quests.Get(Id(17)).GetProgress(), Quests.Get(Id(17)).Left()));
+		// A target equal to the starting count, not yet reached.
+		Quests.Get(Id(17)).TemplateData.value_2 = 8;
+		GameDataManager.PictureBookList.Get(0x00160001).get_item_count = 7;
+		Assert.Equal((0, 1), (Quests.Get(Id(17)).GetProgress(), Quests.Get(Id(17)).Left()));
+		// Town size bit 1 not yet set, decoration not yet placed: one left each.
+		GameDataManager.TownInfo.sizeup_flag = 0;
+		foreach (var item in MapObjectPutList.GetItemsWithIdIncludeLvup(0x00120011)) item.decorationId = 0;
+		Assert.Equal((0, 1, 0, 1), (Quests.Get(Id(9)).GetProgress(), Quests.Get(Id(9)).Left(), Quests.Get(Id(7)).GetProgress(), Quests.Get(Id(7)).Left()));
+		// A running quest with no template entry counts nothing and is never shown.
+		Quests.Fire(Id(99));
 
 		// A closed quest counts nothing.
 		quest_info cleared = Quests.Get(Id(7));

@@ -183,6 +183,19 @@ public class SocialTests : IDisposable
 		Assert.Equal(("POST", "POST", "json"), (server.State.GraphPosts[1].Fields["method"], (string)plain["method"], (string)plain["format"]));
 	}
 
+	[Fact]
+	public void PostFieldsAreTheBodyWhenSendPostIsGivenNone()
+	{
+		var client = new HttpRequestClient();
+		client.addPostField("access_token", "fb-standin-token");
+		client.addPostField("message", "Caf\u00e9 & town");
+		bool ended = false;
+		MCCoroutineObject.ExecCoroutine(Then(client.SendPost("https://graph.facebook.com/me/feed", null), () => ended = true));
+		Assert.True(Run(() => ended));
+		Assert.False(client.isError());
+		Assert.Equal(("me/feed", "Caf\u00e9 & town"), (server.State.GraphPosts.Single().Path, server.State.GraphPosts.Single().Fields["message"]));
+	}
+
 	/// <summary>Stands in for the plugin in the status test only, answering a set code.</summary>
 	public class LoginWorkPlugin
 	{

@@ -135,7 +135,7 @@ public class Facebook {
 			bodyData = new List<byte>();
 
 			// Layout: an opening boundary, then each part followed by CRLF, "--", the boundary and
-			// CRLF.
+			// CRLF; the last boundary gets "--" before its CRLF to close the body.
 			bodyData.AddRange(System.Text.Encoding.UTF8.GetBytes(
 				String.Format("--{0}\r\n", boundary)));
 			
@@ -161,6 +161,7 @@ public class Facebook {
 				bodyData.AddRange(System.Text.Encoding.UTF8.GetBytes(
 					String.Format("\r\n--{0}\r\n", boundary)));
 			}
+			bodyData.InsertRange(bodyData.Count - 2, System.Text.Encoding.UTF8.GetBytes("--"));
 			
 		}
 

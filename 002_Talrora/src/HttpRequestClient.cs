@@ -56,6 +56,7 @@ public class HttpRequestClient {
 			yield return null;
 		}
 		while (nRequestWork != 2 && nRequestWork != 3);
+		web.Dispose();
 
 		// A request that succeeds but returns no body still counts as an error.
 		if (!isError() && responseData == null) {
@@ -70,7 +71,8 @@ public class HttpRequestClient {
 		bConnecting = true;
 		responseData = null;
 		
-		WWW www = new WWW(url, bodyData, httpHeaders);
+		// Without a body, the fields added with addPostField are sent.
+		WWW www = new WWW(url, bodyData ?? wwwForm.data, httpHeaders);
 		yield return www;
 		if (www.error == null) {
 			responseData = www.bytes;

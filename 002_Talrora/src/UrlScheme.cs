@@ -10,14 +10,18 @@ public static class UrlScheme
 		{
 			using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				AndroidJavaObject intent = activity.Call<AndroidJavaObject>("getIntent");
-				if (intent != null)
+				using (AndroidJavaObject intent = activity.Call<AndroidJavaObject>("getIntent"))
 				{
-					string action = intent.Call<string>("getAction");
-					if (action == "android.intent.action.VIEW")
+					if (intent != null)
 					{
-						AndroidJavaObject uri = intent.Call<AndroidJavaObject>("getData");
-						ret = uri.Call<string>("toString");
+						string action = intent.Call<string>("getAction");
+						if (action == "android.intent.action.VIEW")
+						{
+							using (AndroidJavaObject uri = intent.Call<AndroidJavaObject>("getData"))
+							{
+								ret = uri.Call<string>("toString");
+							}
+						}
 					}
 				}
 			}
@@ -64,7 +68,7 @@ public static class UrlScheme
 				continue;
 			}
 			
-			return s[1].Trim();
+			return System.Uri.UnescapeDataString(s[1].Trim());
 		}
 		
 		return string.Empty;

@@ -16,7 +16,9 @@ namespace ServerStandIn {
 				// /data/file/item/{version}/{table}
 				if (seg.Length == 5 && seg[0] == "data" && seg[1] == "file" && seg[2] == "item") {
 					if (seg[3] != s.GetVersion("item").ToString() || !s.Master.TryGetValue(seg[4], out var table)) return null;
-					return Wire.Sealed(table);
+					var sealedTable = Wire.Sealed(table);
+					if (s.CorruptBundles.Contains(seg[4])) sealedTable[sealedTable.Length - 1] ^= 0xff;
+					return sealedTable;
 				}
 				// /data/file/{map|gacha}/{version}/001/{filelist.dat | md5 name}
 				if (seg.Length == 6 && seg[0] == "data" && seg[1] == "file" && seg[4] == "001" && (seg[2] == "map" || seg[2] == "gacha")) {

@@ -100,7 +100,7 @@ namespace ServerStandIn {
 		public HashSet<string> CreditedReceipts { get; } = new HashSet<string>();
 		/// <summary>API commands served, by contract name ("Login", ...; "Unknown(id)").</summary>
 		public List<string> Commands { get; } = new List<string>();
-		/// <summary>Logical bundle names ("Thm_Building_Atlas.dat") served with altered bytes, so the hash check fails.</summary>
+		/// <summary>Logical bundle names ("Thm_Building_Atlas.dat", the hash check fails) and master table names ("tm_quest_list", unreadable) served with altered bytes.</summary>
 		public HashSet<string> CorruptBundles { get; } = new HashSet<string>();
 		/// <summary>Query parameters of each analytics hit.</summary>
 		public List<Dictionary<string, string>> AnalyticsHits { get; } = new List<Dictionary<string, string>>();

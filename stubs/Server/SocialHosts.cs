@@ -25,7 +25,9 @@ namespace ServerStandIn {
 			var query = Query(uri.Query.TrimStart('?'));
 			if (method == "POST") {
 				if (contentType != null && contentType.Contains("boundary=")) {
-					Multipart(body, contentType.Substring(contentType.IndexOf("boundary=") + 9).Trim('"'), post);
+					if (!Multipart(body, contentType.Substring(contentType.IndexOf("boundary=") + 9).Trim('"'), post)) {
+						return (400, Encoding.UTF8.GetBytes("Multipart body without its closing boundary."));
+					}
 				} else {
 					post.Fields = Query(Encoding.UTF8.GetString(body));
 				}
@@ -90,9 +92,10 @@ namespace ServerStandIn {
 
 		static string Unescape(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
 
-		/// <summary>Parts split at "--boundary": name="x" parts are text fields, filename="x" parts files.</summary>
-		static void Multipart(byte[] body, string boundary, GraphPost post) {
+		/// <summary>Parts split at "--boundary": name="x" parts are text fields, filename="x" parts files; false without the closing "--boundary--".</summary>
+		static bool Multipart(byte[] body, string boundary, GraphPost post) {
 			var text = Encoding.Latin1.GetString(body);
+			if (!text.Contains("\r\n--" + boundary + "--")) return false;
 			foreach (var part in text.Split("--" + boundary)) {
 				int head = part.IndexOf("\r\n\r\n");
 				if (head < 0) continue;
@@ -103,6 +106,7 @@ namespace ServerStandIn {
 				if (file != null) post.Files[file] = Encoding.Latin1.GetBytes(value);
 				else if (Attr(headers, "name") is string name) post.Fields[name] = Encoding.UTF8.GetString(Encoding.Latin1.GetBytes(value));
 			}
+			return true;
 		}
 
 		static string Attr(string headers, string attr) {

@@ -85,13 +85,16 @@ namespace UnityEngine {
 		/// <summary>A new table holding Content-Type: application/x-www-form-urlencoded.</summary>
 		public Hashtable headers { get { Hashtable h = new Hashtable(); h["Content-Type"] = "application/x-www-form-urlencoded"; return h; } }
 		public void AddField(string fieldName, string value) { fields.Add(WWW.EscapeURL(fieldName) + "=" + WWW.EscapeURL(value)); }
+		/// <summary>The fields as "name=value" pairs joined by '&amp;', UTF-8.</summary>
+		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
 	}
 
 	public sealed class AssetBundle : Object {
 		public Object mainAsset { get; internal set; }
-		/// <summary>Done at once; the host's Engine.AssetBundleResolver gives the main asset (null bundle when unknown).</summary>
+		/// <summary>Done at once; the host's Engine.AssetBundleResolver gives the main asset (null bundle when unknown or unreadable).</summary>
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) {
-			Object a = Engine.AssetBundleResolver == null ? null : Engine.AssetBundleResolver(binary);
+			Object a;
+			try { a = Engine.AssetBundleResolver == null ? null : Engine.AssetBundleResolver(binary); } catch (Exception) { a = null; }
 			return new AssetBundleCreateRequest { isDone = true, assetBundle = a == null ? null : new AssetBundle { mainAsset = a } };
 		}
 		/// <summary>false keeps the loaded main asset.</summary>

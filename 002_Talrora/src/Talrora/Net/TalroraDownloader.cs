@@ -21,10 +21,10 @@ namespace Talrora.Net
 	{
 		public string localDirectory { get; set; }
         /// <summary>
-        /// Static, so these flags are shared by every AssetBundleManager instance, not per
-        /// instance.
+        /// Static, so the count of loads in progress and this flag are shared by every
+        /// AssetBundleManager instance, not per instance.
         /// </summary>
-        private static bool bLoading = false;
+        private static int nLoading = 0;
         private static bool bReleasing = false;
         private bool bStreamingAssets = false;
 
@@ -237,8 +237,8 @@ namespace Talrora.Net
             if (cacheAll.ContainsKey(key))
             {
                 // A null entry marks a load in progress for this key; a second caller waits here
-                // instead of loading the same bundle twice.
-                while (cacheAll[key] == null)
+                // instead of loading the same bundle twice. A failed load removes the key.
+                while (cacheAll.ContainsKey(key) && cacheAll[key] == null)
                 {
                     yield return null;
                 }
@@ -246,7 +246,8 @@ namespace Talrora.Net
                 MCDebug.Log("AssetBundleManager.LoadExec cache path=" + path);
                 if (didLoad != null)
                 {
-                    didLoad(cacheAll[key].mainAsset, false);
+                    if (cacheAll.ContainsKey(key)) didLoad(cacheAll[key].mainAsset, false);
+                    else didLoad(null, true);
                 }
                 yield break;
             }
@@ -262,7 +263,7 @@ namespace Talrora.Net
                 yield break;
             }
 
-            bLoading = true;
+            nLoading++;
 
             // Reserves the key before the first yield, so concurrent loads of the same key take
             // the waiting path.
@@ -285,8 +286,18 @@ namespace Talrora.Net
             {
                 yield return null;
             }
+            if (request.assetBundle == null)
+            {
+                cacheAll.Remove(key);
+                nLoading--;
+                if (didLoad != null)
+                {
+                    didLoad(null, true);
+                }
+                yield break;
+            }
             cacheAll[key] = request.assetBundle;
-            bLoading = false;
+            nLoading--;
             if (didLoad != null)
             {
                 didLoad(request.assetBundle.mainAsset, false);
@@ -308,7 +319,7 @@ namespace Talrora.Net
 
             // Waits for any load in progress to finish, so no bundle in that load is unloaded
             // partway.
-            while (bLoading)
+            while (nLoading > 0)
             {
                 yield return null;
             }

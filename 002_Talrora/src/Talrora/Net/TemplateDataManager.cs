@@ -142,7 +142,12 @@ namespace Talrora.Net {
 						return;
 					}
 
-					info.SetData(con.ResponseData);
+					try {
+						info.SetData(con.ResponseData);
+					}catch(Exception) {
+						Result = AbstractDownloader.ResultCode.ErrorUnknown;
+						return;
+					}
 					DownloadedFileCount++;
 					var p = FindProgress (info.Name);
 					if (p != null)

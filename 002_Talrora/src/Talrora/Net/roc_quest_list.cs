@@ -272,7 +272,7 @@ namespace Talrora.Net
             // ignored.
             foreach (quest_info qunfo in ExecuteQuests)
             {
-                if (qunfo.TemplateData.IsType(ServerDefine.PLAYER_INVALID_ID) && qunfo.IsExecute())
+                if (qunfo.IsExecute() && qunfo.TemplateData.IsType(ServerDefine.PLAYER_INVALID_ID))
                 {
                     return (int)qunfo.quest_id;
                 }
@@ -543,8 +543,10 @@ namespace Talrora.Net
                     {
                         // Progress runs from the starting count value_2 up to the target value_1;
                         // with a start of 10, a target of 20 and 15 owned, it is 50. When value_1
-                        // equals value_2, the division is by zero.
-                        progress = (info.get_item_count - TemplateData.value_2)*100/(TemplateData.value_1- TemplateData.value_2);
+                        // is not above value_2, it is 100 once value_1 is owned.
+                        progress = (TemplateData.value_1 > TemplateData.value_2)
+                            ? (info.get_item_count - TemplateData.value_2)*100/(TemplateData.value_1- TemplateData.value_2)
+                            : (info.get_item_count >= TemplateData.value_1 ? 100 : 0);
                     }
                     break;
                 case ServerDefine.PRESENT_LINE_TIME:
@@ -654,10 +656,10 @@ namespace Talrora.Net
                                 current = 100;
                             }
                         }
-                        if (current > 0)
+                        if (current < 0)
                         {
-                            // Returns 100 rather than a count once the decoration is placed.
-                            left = current;
+                            // One left until the decoration is placed.
+                            left = 1;
                         }
                     }
                     break;
@@ -673,9 +675,8 @@ namespace Talrora.Net
                 case ServerDefine.UNLOCK_TYPE_PRETTY_2:
                         if (GameDataManager.TownInfo != null)
                         {
-                        // Unlike GetProgress, value_0 is used directly as a mask here, and the
-                        // result is 1 when the bit is set.
-                        left = ((GameDataManager.TownInfo.sizeup_flag & TemplateData.value_0) != 0) ? 1 : 0;
+                        // The same 1-based bit as GetProgress; one left until it is set.
+                        left = ((GameDataManager.TownInfo.sizeup_flag & (1 << (TemplateData.value_0 - 1))) != 0) ? 0 : 1;
                         }
                         break;
                 //クエストの完了数
