@@ -95,17 +95,19 @@ public class MainQuestTests
 	}
 
 	[Fact]
-	public void UnknownCommandIsLoggedAndSkippedAndAQuestWithoutScriptGoesStraightOn()
+	public void UnknownCommandIsLoggedAndSkippedAnUnreadableCharaEndsTheStoryAndAQuestWithoutScriptGoesStraightOn()
 	{
 		using var host = new ExampleHost();
+		host.Server.State.CorruptBundles.Add("Chara_Cat.dat");
 		TalroraApp.Start();
 		Assert.True(Scene("Scene_MainQuest"));
 		// Start has not read the scripts yet.
 		var quest = (MainQuest)UnityEngine.Object.FindObjectOfType(typeof(MainQuest));
-		quest.questText = new[] { Engine.CreateTextAsset("00300001", "Wait 0.1\nDance 0 1\nCharaOpen 0 Chara_Cat\n") };
+		quest.questText = new[] { Engine.CreateTextAsset("00300001", "Wait 0.1\nDance 0 1\nCharaOpen 0 Chara_Cat\nCharaAnime 0 Walk\n") };
 		Assert.True(Scene("Scene_GameMain"));
 		Assert.Contains("Error: ErrorCommand:Dance", Engine.Log);
 		Assert.True(CharaLoads(host));
+		Assert.Null(Chara);
 
 		// Once the main menu has started (and faded in), a main quest with no script:
 		host.Frames(30);

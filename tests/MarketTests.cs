@@ -199,6 +199,19 @@ public class MarketTests
 		Assert.Equal("Scene_GameMain", Application.loadedLevelName);
 	}
 
+	[Fact]
+	public void AMissingBuildingAtlasClosesTheMarketBehindANotice()
+	{
+		using var host = Start();
+		File.Delete(Path.Combine(TalroraApp.SharedInstance.MapAssetManager.LocalDataDirectory, MD5Hash.ComputeHash("Thm_Building_Atlas.dat")));
+		Tap(host, "ButtonMarket");
+		Assert.Equal((Loc("MARKET_011"), true), (Popup(), UICamera.allowInput));
+		Tap(host, "PopUpWindow/ButtonOk");
+		Assert.Null(Market.instance);
+		Assert.Equal(MainMenuController.Mode.Menu, MainMenuController.instance.mode);
+		Assert.True(TouchWorld.SharedInstance.IsTouchEnabled);
+	}
+
 	[Theory]
 	[InlineData("ButtonTab00", true)] // the market reopens over the town on the tab tapped
 	[InlineData("ButtonReturn", false)]

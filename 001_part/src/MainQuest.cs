@@ -288,8 +288,9 @@ public class MainQuest : MonoBehaviour
 
 		TalroraApp.SharedInstance.CharaAssetManager.Load( cmd1 + ClientDefine.AssetBundleExtension, ( bundle, IsError ) =>
 		{
-			// When a load fails, bWaiting is never cleared, so the script stops at this command.
-			if ( IsError ||  bundle == null ) return;
+			// When a load fails, the story ends here and play goes on to the next scene, as it does
+			// for a quest without a script.
+			if ( IsError ||  bundle == null ) { Destroy(); return; }
 
 			GameObject got = bundle as GameObject;
 		

@@ -102,14 +102,19 @@ public class Market : MonoBehaviour
 		}
 
 		if( Application.loadedLevelName == "Scene_GameMain" ) {
-			// Input stays off until WaitAppear finishes. If the atlas load fails, input is not
-			// re-enabled from this screen.
+			// Input stays off until WaitAppear finishes. If the atlas load fails, input comes back
+			// for a notice whose OK closes the market.
 			UICamera.allowInput = false;
 
 			TalroraApp.SharedInstance.MapAssetManager.Load( "Thm_Building_Atlas" + ClientDefine.AssetBundleExtension, 
 			(bundle , IsError) => {
 
 				if(IsError || bundle == null) {
+					UICamera.allowInput = true;
+					PopUpWindowFactory.CreateOkLocalize("MARKET_011", ()=>{
+						MainMenuController.ReturnMainMenu();
+						Destroy();
+					}, false);
 					return;
 				}
 
