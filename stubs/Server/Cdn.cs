@@ -16,9 +16,7 @@ namespace ServerStandIn {
 				// /data/file/item/{version}/{table}
 				if (seg.Length == 5 && seg[0] == "data" && seg[1] == "file" && seg[2] == "item") {
 					if (seg[3] != s.GetVersion("item").ToString() || !s.Master.TryGetValue(seg[4], out var table)) return null;
-					var sealedTable = Wire.Sealed(table);
-					if (s.CorruptBundles.Contains(seg[4])) sealedTable[sealedTable.Length - 1] ^= 0xff;
-					return sealedTable;
+					return Altered(s, seg[4], Wire.Sealed(table));
 				}
 				// /data/file/{map|gacha}/{version}/001/{filelist.dat | md5 name}
 				if (seg.Length == 6 && seg[0] == "data" && seg[1] == "file" && seg[4] == "001" && (seg[2] == "map" || seg[2] == "gacha")) {
@@ -43,8 +41,12 @@ namespace ServerStandIn {
 		static byte[] Bundle(ServerState s, string kind, string md5, bool placeholder) {
 			var b = s.Bundles[kind].FirstOrDefault(x => Wire.Md5Name(x["name"] + ".dat") == md5);
 			if (b == null) return placeholder ? BundleBytes(new JObject { ["name"] = md5, ["children"] = new JArray() }) : null;
-			var bytes = BundleBytes(b);
-			if (s.CorruptBundles.Contains(b["name"] + ".dat")) bytes[bytes.Length - 1] ^= 0xff;
+			return Altered(s, b["name"] + ".dat", BundleBytes(b));
+		}
+
+		/// <summary>The bytes, with the last one flipped when the name is in CorruptBundles.</summary>
+		static byte[] Altered(ServerState s, string name, byte[] bytes) {
+			if (s.CorruptBundles.Contains(name)) bytes[bytes.Length - 1] ^= 0xff;
 			return bytes;
 		}
 
