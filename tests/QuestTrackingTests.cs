@@ -107,6 +107,9 @@ public class QuestTrackingTests : IDisposable
 		GameDataManager.TownInfo.sizeup_flag = 0;
 		foreach (var item in MapObjectPutList.GetItemsWithIdIncludeLvup(0x00120011)) item.decorationId = 0;
 		Assert.Equal((0, 1, 0, 1), (Quests.Get(Id(9)).GetProgress(), Quests.Get(Id(9)).Left(), Quests.Get(Id(7)).GetProgress(), Quests.Get(Id(7)).Left()));
+		// A building not yet built: its whole target level is left.
+		Quests.Get(Id(2)).TemplateData.value_0 = 0x00120003;
+		Assert.Equal((0, 4), (Quests.Get(Id(2)).GetProgress(), Quests.Get(Id(2)).Left()));
 		// A running quest with no template entry counts nothing and is never shown.
 		Quests.Fire(Id(99));
 

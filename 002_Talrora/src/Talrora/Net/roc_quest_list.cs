@@ -636,9 +636,10 @@ namespace Talrora.Net
                                 current = lv;
                             }
                         }
-                        if (current > 0 && TemplateData.value_1 > 0)
+                        if (TemplateData.value_1 > 0)
                         {
-                            left = TemplateData.value_1 - current;
+                            // Nothing built yet leaves the whole target level.
+                            left = TemplateData.value_1 - Math.Max(current, 0);
                         }
                     }
                     break;
