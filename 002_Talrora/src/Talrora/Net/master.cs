@@ -1,5 +1,4 @@
 using System;
-using Talrora.Net;
 using System.Collections.Generic;
 using System.Linq;
 using MeldavelMC.Unity;
