@@ -7,7 +7,6 @@ public class GreeAdsRewardUtil{
     /// </summary>
     public static AndroidJavaObject getCurrentActivity() {
         AndroidJavaClass playerClass = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
-        AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>( "currentActivity" );
-        return activity;
+        return playerClass.GetStatic<AndroidJavaObject>( "currentActivity" );
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using UnityEngine;
 
-using Convert = System.Convert;
-
 public static class KeyChainBinding
 {
 	static private byte[] desKey;
@@ -39,9 +37,7 @@ public static class KeyChainBinding
 			return null;
 		}
 		byte[] item = Convert.FromBase64String(item64);
-		string value = string.Empty;
-		value = Encoding.UTF8.GetString(DesCrypt.Decrypt(desKey, item));
-		return value;
+		return Encoding.UTF8.GetString(DesCrypt.Decrypt(desKey, item));
 	}
 
 	public static bool SetItem(string key, string item)

@@ -216,7 +216,7 @@ public static class MapObjectInfo
             it.ID = li.item_template_id;
             it.Name = li.item_template_id.ToString();
             it.Info = li.item_template_id.ToString();
-			int format = (int)li.area_type;
+			int format = li.area_type;
             it.GridWidth = (format >> (4*1)) & 0xF;
             it.GridHeight = (format >> (4*0)) & 0xF;
             it.UnlockRank = 0;
@@ -258,7 +258,7 @@ public static class MapObjectInfo
             it.ID = li.item_template_id;
             it.Name = li.item_template_id.ToString();
             it.Info = li.item_template_id.ToString();
-			int format = (int)li.area_type;
+			int format = li.area_type;
             it.GridWidth = (format >> (4*1)) & 0xF;
             it.GridHeight = (format >> (4*0)) & 0xF;
             it.UnlockRank = 0;
@@ -296,7 +296,7 @@ public static class MapObjectInfo
             it.ID = li.item_template_id;
             it.Name = li.item_template_id.ToString();
             it.Info = li.item_template_id.ToString();
-			int format = (int)li.area_type;
+			int format = li.area_type;
             it.GridWidth = (format >> (4*1)) & 0xF;
             it.GridHeight = (format >> (4*0)) & 0xF;
             it.UnlockRank = 0;
@@ -334,7 +334,7 @@ public static class MapObjectInfo
             it.ID = li.item_template_id;
             it.Name = li.item_template_id.ToString();
             it.Info = li.item_template_id.ToString();
-			int format = (int)li.area_type;
+			int format = li.area_type;
             it.GridWidth = (format >> (4*1)) & 0xF;
             it.GridHeight = (format >> (4*0)) & 0xF;
             it.UnlockRank = 0;
@@ -371,7 +371,7 @@ public static class MapObjectInfo
             it.ID = li.item_template_id;
             it.Name = li.item_template_id.ToString();
             it.Info = li.item_template_id.ToString();
-			int format = (int)li.area_type;
+			int format = li.area_type;
             it.GridWidth = (format >> (4*1)) & 0xF;
             it.GridHeight = (format >> (4*0)) & 0xF;
             it.UnlockRank = 0;

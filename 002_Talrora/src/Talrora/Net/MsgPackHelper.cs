@@ -57,8 +57,7 @@ namespace Talrora.Net
 			// throws.
 			IMsgPack retVal = (IMsgPack)(Activator.CreateInstance(t));
 			BoxingPacker unpacker = new BoxingPacker();
-			object[] obj = (object[])unpacker.Unpack( data );
-			retVal.Parse( obj );
+			retVal.Parse( (object[])unpacker.Unpack( data ) );
 			return retVal;
 		}
 		

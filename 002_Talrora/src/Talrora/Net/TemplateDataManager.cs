@@ -119,7 +119,7 @@ namespace Talrora.Net {
 			var prog = new AbstractDownloader.Progress();
 			prog.Tag = info.Name;
 			ProgressList.Add(prog);
-			var connection = MCNetManager.SharedInstance.StartConnectGet(
+			MCNetManager.SharedInstance.StartConnectGet(
 				NET_TAG,
 				DownloadDataType.JsonFile.GetNetPriority(), 
 				RemoteDirectory + "/" + info.Name,
@@ -187,7 +187,7 @@ namespace Talrora.Net {
 			foreach(var info in files) {
 				var path = LocalDirectory + "/" + info.FileHash;
 				if(!File.Exists(path)) continue;
-				var datas = File.ReadAllBytes(LocalDirectory + "/" + info.FileHash);
+				var datas = File.ReadAllBytes(path);
 				info.SetData(datas);
 			}
 		}

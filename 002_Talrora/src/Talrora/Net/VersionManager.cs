@@ -331,9 +331,7 @@ namespace Talrora.Net
 			if (LocalVersions == null)
 				return true;
 				
-			int a = RemoteVersions.GetVersion(type);
-			int b = LocalVersions.GetVersion(type);
-			return (a != b);
+			return RemoteVersions.GetVersion(type) != LocalVersions.GetVersion(type);
 		}
 		
 		/// <summary>アプリケーションのバージョンを確認する</summary>

@@ -735,7 +735,7 @@ public class tm_quest_list_list : IMsgPack {
     /// The row matches only when quest_type equals the enum's underlying integer.
     /// </summary>
     public bool IsType( ServerDefine questType ){
-        return ( quest_type == (int)questType )? true : false;
+        return ( quest_type == (int)questType );
     }
 
     /// <summary>

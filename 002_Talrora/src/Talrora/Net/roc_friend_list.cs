@@ -66,8 +66,7 @@ namespace Talrora.Net
 			// Each new slot is a default entry with status 0, so it counts as FREE.
 			for (int i = 0; i < count; i++)
 			{
-				friend_info friend_info = new friend_info();
-				this.items.Add(friend_info);
+				items.Add(new friend_info());
 			}
 		}
 

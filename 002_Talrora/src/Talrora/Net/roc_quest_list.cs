@@ -330,7 +330,7 @@ namespace Talrora.Net
         {
 			if(TemplateData == null) return false;
             // Clear means progress reached exactly 100, which the clamp in GetProgress allows.
-            return GetProgress() == 100 ? true : false;
+            return GetProgress() == 100;
         }
         /// <summary>
         /// オープン済みで実行中かつ描画対象の場合はtrue
@@ -407,7 +407,7 @@ namespace Talrora.Net
                         if (current > 0 && TemplateData.value_1 > 0)
                         {
                             // Example: best level 2 with a target of 5 gives 40.
-                            progress = (int)((current * 100) / TemplateData.value_1);
+                            progress = (current * 100) / TemplateData.value_1;
                         }
                     }
                     break;
