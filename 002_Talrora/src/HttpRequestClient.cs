@@ -35,9 +35,9 @@ public class HttpRequestClient {
 		// ServicePointManager is process-wide, so this callback applies to every later HTTPS
 		// request made through System.Net. It accepts only certificates with no policy errors.
 		System.Net.ServicePointManager.ServerCertificateValidationCallback =
-		delegate (object a, System.Security.Cryptography.X509Certificates.X509Certificate b,
-		          System.Security.Cryptography.X509Certificates.X509Chain c,
-		          System.Net.Security.SslPolicyErrors d) { return d == System.Net.Security.SslPolicyErrors.None; };
+		delegate (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate,
+		          System.Security.Cryptography.X509Certificates.X509Chain chain,
+		          System.Net.Security.SslPolicyErrors sslPolicyErrors) { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
 		WebClient web = new WebClient();
 		var it = httpHeaders.GetEnumerator();
 		while (it.MoveNext()) {

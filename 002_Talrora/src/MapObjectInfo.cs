@@ -453,7 +453,7 @@ public static class MapObjectInfo
 	/// </summary>
 	/// <param name="type">タイプ</param>
 	/// <returns>アイテム一覧</returns>
-	public static Item[] GetItemWidthType(Type type)
+	public static Item[] GetItemWithType(Type type)
 	{
 		return items.Where(p => p.Type == type).ToArray();
 	}

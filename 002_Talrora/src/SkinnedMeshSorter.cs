@@ -91,11 +91,11 @@ public class SkinnedMeshSorter : MonoBehaviour
             // Starting value: a vertex replaces it only if its z is greater, so vertices with z at
             // or below this never count.
             farVect.z = -99999.9f;
-            foreach (Vector3 vertices in info.renderer.sharedMesh.vertices)
+            foreach (Vector3 vertex in info.renderer.sharedMesh.vertices)
             {
-                if (farVect.z < vertices.z)
+                if (farVect.z < vertex.z)
                 {
-                    farVect = vertices;
+                    farVect = vertex;
                 }
             }
             //頂点の影響を受けているボーンを全て参照し、一番奥を求める

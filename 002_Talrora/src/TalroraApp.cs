@@ -94,19 +94,19 @@ public class TalroraApp
 		login.Connect();
 		while( login.IsConnecting ) yield return null;
 		if( login.IsError ) { Retry(); yield break; }
-		Dictionary<ServerClassCode, IMsgPack> r = login.Response.Result;
-		GameDataManager.PlayerInfo = r[ ServerClassCode.roc_player_info ] as roc_player_info;
-		GameDataManager.TownInfo = r[ ServerClassCode.roc_town_info ] as roc_town_info;
-		GameDataManager.TotalInfo = r[ ServerClassCode.roc_total_info ] as roc_total_info;
-		GameDataManager.QuestList = r[ ServerClassCode.roc_quest_list ] as roc_quest_list;
-		GameDataManager.FriendList = r[ ServerClassCode.roc_friend_list ] as roc_friend_list;
-		GameDataManager.PictureBookList = r[ ServerClassCode.roc_picture_book_list ] as roc_picture_book_list;
+		Dictionary<ServerClassCode, IMsgPack> loginResult = login.Response.Result;
+		GameDataManager.PlayerInfo = loginResult[ ServerClassCode.roc_player_info ] as roc_player_info;
+		GameDataManager.TownInfo = loginResult[ ServerClassCode.roc_town_info ] as roc_town_info;
+		GameDataManager.TotalInfo = loginResult[ ServerClassCode.roc_total_info ] as roc_total_info;
+		GameDataManager.QuestList = loginResult[ ServerClassCode.roc_quest_list ] as roc_quest_list;
+		GameDataManager.FriendList = loginResult[ ServerClassCode.roc_friend_list ] as roc_friend_list;
+		GameDataManager.PictureBookList = loginResult[ ServerClassCode.roc_picture_book_list ] as roc_picture_book_list;
 		GameDataManager.QuestList.Init();
 		GameDataManager.FriendList.Init();
 		GameDataManager.PictureBookList.Init();
-		MapObjectPutList.Set( r[ ServerClassCode.roc_house_list ] as roc_house_list, r[ ServerClassCode.roc_object_list ] as roc_object_list,
-			r[ ServerClassCode.roc_planter_list ] as roc_planter_list, r[ ServerClassCode.roc_puzzle_list ] as roc_puzzle_list,
-			r[ ServerClassCode.roc_decoration_list ] as roc_decoration_list );
+		MapObjectPutList.Set( loginResult[ ServerClassCode.roc_house_list ] as roc_house_list, loginResult[ ServerClassCode.roc_object_list ] as roc_object_list,
+			loginResult[ ServerClassCode.roc_planter_list ] as roc_planter_list, loginResult[ ServerClassCode.roc_puzzle_list ] as roc_puzzle_list,
+			loginResult[ ServerClassCode.roc_decoration_list ] as roc_decoration_list );
 		TalroraRequestManager.SharedInstance.ResendAsyncQueue();
 
 		if( GameDataManager.QuestList.Update() == roc_quest_list.QuestUpdateState.ExistsMainQuest ) {

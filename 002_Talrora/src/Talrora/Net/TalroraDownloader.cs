@@ -212,17 +212,17 @@ namespace Talrora.Net
 		{
 			// Files on disk are named by the MD5 of the logical name, while the cache is keyed by
 			// the logical name.
-			string path = MD5Hash.ComputeHash(fileName);
-            MCDebug.Log("AssetBundleManager.LoadAsset fileName=" + fileName + " hash=" + path);
+			string hash = MD5Hash.ComputeHash(fileName);
+            MCDebug.Log("AssetBundleManager.LoadAsset fileName=" + fileName + " hash=" + hash);
             
-			if( string.IsNullOrEmpty(path) ){
+			if( string.IsNullOrEmpty(hash) ){
 				if( _didLoad != null ){
 					_didLoad( null, true );
 				}
 				return;
 			}
 
-            MCCoroutineObject.ExecCoroutine(LoadExec(fileName, LocalDataDirectory + "/" + path, _didLoad ));
+            MCCoroutineObject.ExecCoroutine(LoadExec(fileName, LocalDataDirectory + "/" + hash, _didLoad ));
 		}
 
         Dictionary<string, AssetBundle> cacheAll = new Dictionary<string, AssetBundle>();

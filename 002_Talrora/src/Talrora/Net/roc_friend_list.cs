@@ -45,17 +45,16 @@ namespace Talrora.Net
 		/// </summary>
 		public friend_info[] GetDisplays()
 		{
-			// This local list shadows the field; only the field is iterated.
-			List<friend_info> items = new List<friend_info>();
-			foreach(var p in this.items)
+			List<friend_info> displays = new List<friend_info>();
+			foreach(var p in items)
 			{
 				// Empty slots are omitted from display, but they still count toward MaxCount.
 				if(p.status != friend_info.FREE)
 				{
-					items.Add(p);
+					displays.Add(p);
 				}
 			}
-			return items.ToArray();
+			return displays.ToArray();
 		}
 
 		/// <summary>

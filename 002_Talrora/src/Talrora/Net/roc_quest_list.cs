@@ -269,11 +269,11 @@ namespace Talrora.Net
         {
             // Returns the first running quest of the main type in list order; any later one is
             // ignored.
-            foreach (quest_info qunfo in ExecuteQuests)
+            foreach (quest_info qinfo in ExecuteQuests)
             {
-                if (qunfo.IsExecute() && qunfo.TemplateData.IsType(ServerDefine.PLAYER_INVALID_ID))
+                if (qinfo.IsExecute() && qinfo.TemplateData.IsType(ServerDefine.PLAYER_INVALID_ID))
                 {
-                    return (int)qunfo.quest_id;
+                    return (int)qinfo.quest_id;
                 }
             }
             return 0;
