@@ -42,7 +42,7 @@ public class GoogleAnalytics : MonoBehaviour
 		screenRes = Screen.width + "x" + Screen.height;
 		// The device identifier is the client id, so all hits from one device count as one client.
 		clientID = SystemInfo.deviceUniqueIdentifier;
-		// The two version strings are joined with no separator, e.g. "1.2" and "5" become "1.25"
+		// The two version numbers are joined with no separator, e.g. 29 and 10 become "2910"
 		// before escaping.
 		appVersion = WWW.EscapeURL (Talrora.ClientVersion.CurrentVersion.ToString() + Talrora.ClientVersion.AndroidVersion.ToString ());
 		device_Name = SystemInfo.deviceModel.ToString ();

@@ -22,8 +22,8 @@ namespace Talrora.Net {
 		public int get_item_count;
 
 		/// <summary>
-		/// Six columns by position; unlike the newer table there is no bonus id or ticket piece
-		/// column.
+		/// Six columns by position; unlike tm_login_bonus_item_info_list there is no bonus id or
+		/// ticket piece column.
 		/// </summary>
 		public void Parse(object[] obj) {
 			login_count = Convert.ToInt32(obj[0]);
