@@ -36,7 +36,7 @@ public class MarketTests
 		setUp?.Invoke(host.Server.State);
 		Assert.True(host.Boot());
 		Market.SetTab(Market.Tab.Special);
-		typeof(Market).GetField("listOffset", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new float[8]);
+		typeof(Market).GetField("listOffset", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new float[(int)Market.Tab.Max]);
 		SoundPlayer.Played.Clear();
 		return host;
 	}

@@ -55,7 +55,7 @@ public class Market : MonoBehaviour
 	private MapObjectInfo.Item[] itemList;
 	static UIPanel listUIPanel;
 	static int informationID;
-	static float[] listOffset = new float[8];
+	static float[] listOffset = new float[(int)Tab.Max];
 	static Market.Tab localTab = Market.Tab.None;
 	static Market.Tab selectTab = Market.Tab.Special;
 	static int ticket_ID = 0;
