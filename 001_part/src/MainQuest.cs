@@ -26,8 +26,6 @@ public class MainQuest : MonoBehaviour
 	private GameObject messageWindow = null;
 	private bool bMessage;
 	private TypewriterEffectSys sysLabel;
-	public MainQuest() {
-	}
 	public static bool IsShow()
 	{
 		int quest_id = GameDataManager.QuestList.GetMainQuestId();
@@ -105,10 +103,10 @@ public class MainQuest : MonoBehaviour
 		&&  ( buffer[ 1 ] == 0xbb )
 		&&  ( buffer[ 2 ] == 0xbf ) ) index = 3;
 
-		byte[] outBuf = new byte[buffer.Length - (index)];
+		byte[] outBuf = new byte[buffer.Length - index];
 		for(int i = index; i < buffer.Length; i++)
 		{
-			outBuf[i - (index)] = buffer[i];
+			outBuf[i - index] = buffer[i];
 		}
 
 		return utf8noBOM.GetString(outBuf);
@@ -244,8 +242,8 @@ public class MainQuest : MonoBehaviour
 		msg.target = gameObject;
 		msg.functionName = "OnMessageWindow";
 		
-		UISysFontLabel sysLabel = messageWindow.transform.Find("anm/Moko4/Label_QuestEv").GetComponent<UISysFontLabel>();
-		sysLabel.Text = string.Empty;
+		UISysFontLabel label = messageWindow.transform.Find("anm/Moko4/Label_QuestEv").GetComponent<UISysFontLabel>();
+		label.Text = string.Empty;
 		
 		Animation anm =  messageWindow.transform.Find("anm").GetComponent<Animation>();
 		anm.Play("QuestEv_Balloon_In");
@@ -292,9 +290,7 @@ public class MainQuest : MonoBehaviour
 			// for a quest without a script.
 			if ( IsError ||  bundle == null ) { Destroy(); return; }
 
-			GameObject got = bundle as GameObject;
-		
-			GameObject obj = Instantiate( got ) as GameObject;
+			GameObject obj = Instantiate( bundle as GameObject ) as GameObject;
 			obj.transform.parent = transform;
 			obj.transform.localPosition = Vector3.zero;
 			// Children start hidden until CharaAnime or CharaAnimeSync picks one by name.

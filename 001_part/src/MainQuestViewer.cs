@@ -3,8 +3,6 @@ using UnityEngine;
 public class MainQuestViewer : MonoBehaviour {
 	public string mainQuestPath;
 	public GameObject mainQuestPrefab;
-	public MainQuestViewer() {
-	}
 	void Awake ()
 	{
 		// Creates the quest prefab as a child while the scene loads, so it gets OnLevelWasLoaded

@@ -399,8 +399,7 @@ public class Market : MonoBehaviour
 	}
 
 	void Reinformation(int itemID) {
-		MapObjectInfo.Item item;
-		item = MapObjectInfo.GetItemFromID(itemID);
+		MapObjectInfo.Item item = MapObjectInfo.GetItemFromID(itemID);
 		if(item == null) return;
 		
 		RewriteInformation("Label/LabelTime", InformationTimerToString(item.BuildTime));
@@ -469,7 +468,7 @@ public class Market : MonoBehaviour
 		if(M != 0) text = text + M.ToString("D2") + "M";
 		if(S != 0) text = text + S.ToString("D2") + "S";
 		
-		return string.Empty + text;
+		return text;
 	}
 	
 	public static string InformationLimitNumber(MapObjectInfo.Item info) {
@@ -530,22 +529,22 @@ public class Market : MonoBehaviour
 			}
 
 			if(tab == Tab.House) {
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) != TEMPLATE_ID_FLAGS_BUILDING_PRE) continue;
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) != TEMPLATE_ID_FLAGS_BUILDING_PRE) continue;
 			}
 			else if(tab == Tab.Decoration) {
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) != TEMPLATE_ID_FLAGS_EXPENDABLES_PRE) continue;
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) != TEMPLATE_ID_FLAGS_EXPENDABLES_PRE) continue;
 				// Expendables flagged as special belong to the Special tab and are kept out of
 				// Decoration.
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) == TEMPLATE_ID_FLAGS_EXPENDABLES_PRE && data.IsSpecial()) continue;
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) == TEMPLATE_ID_FLAGS_EXPENDABLES_PRE && data.IsSpecial()) continue;
 			}
 			else if(tab == Tab.Special) {
 				if(data.IsSpecial() == false) continue;
 			}
 			else if(tab == Tab.Carpet) {
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) != TEMPLATE_ID_FLAGS_FLOOR_CLOTHS_PRE) continue;
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) != TEMPLATE_ID_FLAGS_FLOOR_CLOTHS_PRE) continue;
 			}
 			else if(tab == Tab.Planter) {
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) != TEMPLATE_ID_FLAGS_PLANTER_PRE) continue;
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) != TEMPLATE_ID_FLAGS_PLANTER_PRE) continue;
 			}
 			else if(tab == Tab.Beginner) {
 				if(data.shop_tag % 10 != 9) continue;
@@ -1014,9 +1013,8 @@ public class Market : MonoBehaviour
 
 	public void BannerMarket()
     {
-		int i;
 		tm_npc_shop_list itemList = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_npc_shop_list>();
-		for(i = 0 ; i < itemList.items.Length ; ++i) {
+		for(int i = 0 ; i < itemList.items.Length ; ++i) {
 			tm_npc_shop_list_list data = itemList.items[i];
 			if(data.item_template_id.ToString("X8") == MainMenuController.instance.bannerItemID){
 				// The tens digit of shop_tag must match RESTRICTION_TIME_DLC, or the banner simply
@@ -1035,19 +1033,19 @@ public class Market : MonoBehaviour
 					selectTab = Market.Tab.Beginner;
 					break;
 				}
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) == TEMPLATE_ID_FLAGS_BUILDING_PRE){
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) == TEMPLATE_ID_FLAGS_BUILDING_PRE){
 					selectTab = Market.Tab.House;
 					break;
 				}else 
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) == TEMPLATE_ID_FLAGS_EXPENDABLES_PRE){
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) == TEMPLATE_ID_FLAGS_EXPENDABLES_PRE){
 					selectTab = Market.Tab.Decoration;
 					break;
 				}else 
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) == TEMPLATE_ID_FLAGS_FLOOR_CLOTHS_PRE){
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) == TEMPLATE_ID_FLAGS_FLOOR_CLOTHS_PRE){
 					selectTab = Market.Tab.Carpet;
 					break;
 				}else 
-				if((data.item_template_id & (TEMPLATE_ID_FLAGS_MASK) ) == TEMPLATE_ID_FLAGS_PLANTER_PRE){
+				if((data.item_template_id & TEMPLATE_ID_FLAGS_MASK) == TEMPLATE_ID_FLAGS_PLANTER_PRE){
 					selectTab = Market.Tab.Planter;
 					break;
 				}else{
